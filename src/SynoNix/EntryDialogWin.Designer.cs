@@ -10,9 +10,9 @@ namespace SynoNix
         #region form's fields
 
         #endregion
-        private System.Windows.Forms.TextBox textBox1;
-        private System.Windows.Forms.Button button1;
-        private System.Windows.Forms.Button button2;
+        protected System.Windows.Forms.TextBox textBox1;
+        protected System.Windows.Forms.Button button1;
+        protected System.Windows.Forms.Button button2;
         #region initComponent
 
         /// <summary>
@@ -112,7 +112,7 @@ namespace SynoNix
         #region available procedures
 
         #endregion
-        private System.Windows.Forms.Label label1;
+        protected System.Windows.Forms.Label label1;
         private System.Windows.Forms.StatusBar statusBar1;
     }
 }

@@ -1,9 +1,6 @@
 using System.Drawing.Drawing2D;
 using System.Drawing.Imaging;
 using System.Windows.Forms;
-using ImageComboBox;
-using ColorSlider;
-using RndShape;
 using classa;
 
 

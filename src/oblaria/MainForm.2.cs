@@ -1,7 +1,5 @@
 using oblaria;
 using classa;
-using EXIFextractor;
-using sysframe;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -664,7 +662,7 @@ namespace oblaria
 				}
 			}
 
-			UpdateBSelectdZoomFont();
+			this.Invoke(new MethodInvoker(UpdateBSelectdZoomFont));
 			// Reports the finished collage. The running flag is cleared only after everything
 			// above has completed.
 			SentandGetURLData("4");
@@ -974,7 +972,7 @@ ac4, ac5, ac6, ac7, ac8, ac9,
         }
         public string Init_IP()
         {
-            string data = MainForm.GetURLData("https://www.vendor.example/core/init_ip.php");
+            string data = MainForm.GetURLData(strServerURL + "/core/init_ip.php");
             return data;
         }
         /// <summary>
@@ -997,7 +995,7 @@ ac4, ac5, ac6, ac7, ac8, ac9,
                 str = str + "&n=" + System.Web.HttpUtility.UrlEncode(notes);
             }
             
-            string data = MainForm.GetURLData("https://www.vendor.example/core/get_registration_info.php?type=" + type + "&program=OBLARIA" + str + "&license_key=" + license_key + "&cid=" + collage_id.ToString() + "&ha=" + this.algorithmhash);
+            string data = MainForm.GetURLData(strServerURL + "/core/get_registration_info.php?type=" + type + "&program=OBLARIA" + str + "&license_key=" + license_key + "&cid=" + collage_id.ToString() + "&ha=" + this.algorithmhash);
             return data;
         }
         /// <summary>

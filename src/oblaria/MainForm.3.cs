@@ -154,7 +154,7 @@ namespace oblaria
 			{
 				File.Copy(this.strCurrentDirectoryOfEXELocation2 + "\\InitialFiles\\Options.ini", this.GetCurrentApplicationDataFolder_PARAMS() + "\\Options.ini");
 			}
-			if (!File.Exists(this.GetCurrentApplicationDataFolder_PARAMS() + "\\initparams.ini"))
+			if (!File.Exists(this.GetCurrentApplicationDataFolder_PARAMS() + "\\InitParams.ini"))
 			{
 				File.Copy(this.strCurrentDirectoryOfEXELocation2 + "\\InitParams.ini", this.GetCurrentApplicationDataFolder_PARAMS() + "\\InitParams.ini");
 			}
@@ -259,7 +259,7 @@ namespace oblaria
 			{
 				str5 = (GetCurrentMyPicturesFolder() + @"\index\" + str_count + @"\" + name + ".jpg");
 			}
-			return str5.Replace("\\\\", "\\");
+			return str5.Replace("\\\\", "\\").Replace('\\', Path.DirectorySeparatorChar);
 		}
 
 		public string GetCurrentApplicationDataFolder_PARAMS()

@@ -9,7 +9,6 @@ namespace oblaria
   using System.Text;          // for StringBuilder
   using System.Threading;
   using System.Windows.Forms;
-  using ImageComboBox;          // for ImageComboBox
 
   using System.Reflection;
   using System.Resources;
@@ -343,6 +342,12 @@ namespace oblaria
       iniFileWorker_InitParams = new IniFileWorker(NumberOfRunFile);
 
       iniFileWorker_Options = new IniFileWorker(OptionsFileName);
+
+      string stServerURL = iniFileWorker_Options.ReadValue("Options", "ServerURL");
+      if (stServerURL.Length > 0)
+      {
+        strServerURL = stServerURL.TrimEnd('/');
+      }
 
 
       // Each numeric setting follows one pattern. An empty value keeps the field initializer, and

@@ -8,7 +8,6 @@ using System.Threading;
 using System.IO;
 using System.Security.Cryptography;
 using classa;
-using EXIFextractor;
 
 namespace oblaria
 {
@@ -423,7 +422,7 @@ namespace oblaria
         public void AddFolderWithImagesToDatabase(FolderNode fn, string folderName)
         {
             ArrayList btFilesArrayList = new ArrayList();
-            btFilesArrayList = GetAllFilesFromFolder(folderName, allSuportedExtensions, false);
+            btFilesArrayList = GetAllFilesFromFolder(folderName, allSuportedExtensions, IsAddSubfolders);
             // number_of_images holds the count only during the SentandGetURLData call and is reset
             // to empty afterwards.
             if(btFilesArrayList.Count>0)

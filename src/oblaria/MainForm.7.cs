@@ -8,18 +8,11 @@ using System.Windows.Forms;  // Нам нужны эти классы, чтоб�
 using System.Threading;
 using System.IO.Compression;
 
-using Toub.Imaging.Filters;
-
-using EXIFextractor;
 
 using classa;
 using Evlalin_Photo_Collage_Maker_Lib1;
 using System.Text;
 using System.Globalization;
-using ColorSlider;
-using ColorSlider.Scheme;
-using ImageComboBox;
-using ImageComboBox.Theme;
 
 namespace oblaria
 {
@@ -670,9 +663,9 @@ namespace oblaria
             // Closes Instance on every tick while boolIsProgramCanRun is false.
             if (boolIsProgramCanRun == false)
             {
-                if (this.Instance != null)
+                if (Instance != null)
                 {
-                    this.Instance.Close();
+                    Instance.Close();
                 }
             }
 
@@ -796,7 +789,7 @@ namespace oblaria
                 intOutputJPEGQuality = dlg.colorSlider2.Value;
                 this.IsBaseFolderSelectedByDefault = dlg.radioButton1.Checked;
                 this.IsAddSubfolders = dlg.apmw_opt_IncludeSubFolders.Checked;
-                this.Instance.boolHighQualityPreview = dlg.apmw_opt_ChackBoxQuality.Checked;
+                Instance.boolHighQualityPreview = dlg.apmw_opt_ChackBoxQuality.Checked;
                 this.strBaseFolderOther = dlg.label_SelectedFolder.Text;
                 backColor = Color.FromArgb(intBackColor_R, intBackColor_G, intBackColor_B);
                 SaveIniParams();

@@ -358,7 +358,7 @@ namespace oblaria
 
 
         private bool bool_firstStart = true;
-        private bool bool_firstStart2 = true;
+        private bool bool_firstStart2 = false;
         private bool bool_firstStart3 = true;
         private bool bool_firstStart_sp = true;
         public System.Collections.Queue queue; 

@@ -7,8 +7,6 @@ using System.IO;
 using System.Runtime.InteropServices;
 using System.Threading;
 using System.Windows.Forms;
-using landenia.oblaria.com;
-using EXIFextractor;
 
 namespace oblaria;
 

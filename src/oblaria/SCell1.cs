@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.Drawing.Drawing2D;
 using System.Xml.Serialization;
-using ColorSlider;
 namespace oblaria
 {
 	public class SCell1
