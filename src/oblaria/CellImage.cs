@@ -1,6 +1,8 @@
 using System;
 using System.Collections;
 using System.Drawing;
+using System.Drawing.Imaging;
+using System.Runtime.InteropServices;
 
 namespace oblaria
 {
@@ -67,11 +69,29 @@ namespace oblaria
             {
                 return null;
             }
-            if (Mirror) result.RotateFlip(RotateFlipType.RotateNoneFlipX);
+            if (Mirror) MirrorLeftRight(result);
             if (R90) result.RotateFlip(RotateFlipType.Rotate90FlipNone);
             if (L90) result.RotateFlip(RotateFlipType.Rotate270FlipNone);
             if (R180) result.RotateFlip(RotateFlipType.Rotate180FlipNone);
             return result;
+        }
+
+        /// <summary>
+        /// Swaps the left and right of the picture in place, pixel by pixel (the RotateFlip of
+        /// libgdiplus leaves the picture as it is when asked only to flip).
+        /// </summary>
+        private static void MirrorLeftRight(Bitmap bitmap)
+        {
+            BitmapData data = bitmap.LockBits(new Rectangle(0, 0, bitmap.Width, bitmap.Height), ImageLockMode.ReadWrite, PixelFormat.Format32bppArgb);
+            int[] row = new int[bitmap.Width];
+            for (int y = 0; y < bitmap.Height; y++)
+            {
+                IntPtr line = data.Scan0 + y * data.Stride;
+                Marshal.Copy(line, row, 0, row.Length);
+                Array.Reverse(row);
+                Marshal.Copy(row, 0, line, row.Length);
+            }
+            bitmap.UnlockBits(data);
         }
     }
 

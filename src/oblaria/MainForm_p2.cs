@@ -6,6 +6,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Drawing.Imaging;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Security.Cryptography;
 using System.Threading;
@@ -555,7 +556,9 @@ public partial class MainForm : Form
                     if (!place.IntersectsWith(view)) continue;
                     string file = (temp + "\\" + side + "_devided_" + first.id + ".png").Replace('\\', Path.DirectorySeparatorChar);
                     Bitmap picture = null;
-                    if (File.Exists(file))
+                    // The block of the selected cell is drawn anew: its photo may just have changed.
+                    bool selectedInside = first.selected == 1 || first.array_dividedidsof_blocks.Cast<int>().Any(id => SCellDict2.ContainsKey(id) && SCellDict2[id].selected == 1);
+                    if (!selectedInside && File.Exists(file))
                     {
                         try { using (Bitmap saved = new Bitmap(file)) picture = new Bitmap(saved); }
                         catch (Exception) { picture = null; }

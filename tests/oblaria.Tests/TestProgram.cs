@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Drawing.Imaging;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
@@ -70,19 +71,72 @@ namespace oblaria.Tests
         }
 
         /// <summary>
+        /// Starts the action on the window's thread without waiting for it; the handle is set when
+        /// it has run. For actions that open a modal dialog or message box.
+        /// </summary>
+        public static ManualResetEventSlim OnUiAsync(Action action)
+        {
+            ManualResetEventSlim done = new ManualResetEventSlim();
+            work.Add(() => { try { action(); } finally { done.Set(); } });
+            return done;
+        }
+
+        /// <summary>
+        /// Waits for an open form of the given type name (a modal dialog or message box of the
+        /// program's), lets fill act on it on its own thread, then answers it.
+        /// </summary>
+        public static void AnswerForm(string typeName, Action<Form> fill, DialogResult answer, int seconds = 60)
+        {
+            DateTime end = DateTime.Now.AddSeconds(seconds);
+            while (true)
+            {
+                Form found = null;
+                foreach (Form open in Application.OpenForms.Cast<Form>().ToArray())
+                {
+                    if (open.GetType().Name == typeName && open.Visible) found = open;
+                }
+                if (found != null)
+                {
+                    found.BeginInvoke(new Action(() => { fill?.Invoke(found); found.DialogResult = answer; }));
+                    return;
+                }
+                if (DateTime.Now > end) throw new TimeoutException("No " + typeName + " opened.");
+                Thread.Sleep(50);
+            }
+        }
+
+        public static void AnswerMessageBox(DialogResult answer)
+        {
+            AnswerForm("MessageBoxForm", null, answer);
+        }
+
+        public static bool IsFormOpen(string typeName)
+        {
+            return Application.OpenForms.Cast<Form>().Any(f => f.GetType().Name == typeName && f.Visible);
+        }
+
+        /// <summary>
         /// Starts the program as Program.Main does and shows its window; a fresh start first
         /// removes what earlier starts left under My Pictures.
         /// </summary>
         public static MainForm Start(bool fresh)
         {
+            StartAsync(fresh).Wait();
+            return form;
+        }
+
+        /// <summary>
+        /// Starts the program without waiting: for a start that shows a message box.
+        /// </summary>
+        public static ManualResetEventSlim StartAsync(bool fresh)
+        {
             Stop();
             if (fresh && Directory.Exists(BaseFolder)) Directory.Delete(BaseFolder, true);
-            return OnUi(() =>
+            return OnUiAsync(() =>
             {
                 form = new MainForm();
                 form.Show();
                 Application.DoEvents();
-                return form;
             });
         }
 
