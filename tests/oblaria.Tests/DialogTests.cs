@@ -53,6 +53,19 @@ namespace oblaria.Tests
             Assert.True(done.Wait(60000));
             Assert.Equal(70, main.long_Save_CashQuality);
             Assert.Equal(saved, File.ReadAllText(OptionsIni));
+
+            AddFolder(main, WriteLibrary("options", 1, 10));
+            string other = Path.Combine(Path.GetTempPath(), "oblaria-tests", "other base");
+            if (Directory.Exists(other)) Directory.Delete(other, true);
+            done = OnUiAsync(() => Call(main, "toolStripMenuItem1_Click", main, EventArgs.Empty));
+            AnswerForm("Options", form =>
+            {
+                ((Options)form).radioButton2.Checked = true;
+                ((Options)form).label_SelectedFolder.Text = other;
+            }, DialogResult.OK);
+            Assert.True(done.Wait(60000));
+            Assert.True(File.Exists(Path.Combine(other, "database", "maindb2.db")));
+            Assert.Equal(0, OnUi(() => Get<CheckedListBox>(main, "checkedListBox1").Items.Count));
             Stop();
         }
 

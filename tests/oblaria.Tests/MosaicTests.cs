@@ -37,6 +37,10 @@ namespace oblaria.Tests
                 Assert.Equal(master, Get<Label>(main, "label1").Text);
                 Assert.Contains(master, main.Text);
             });
+            OnUi(() => main.LoadMasterImage(master));
+            Stop();
+            main = Start(false);
+            PumpUntil(() => Get<Label>(main, "label1").Text == master, 30);
             Stop();
         }
 
