@@ -20,7 +20,7 @@ namespace oblaria.Tests
             {
                 Assert.EndsWith("Evlalin Photo Collage Maker  (unregistered version)", main.Text);
                 Assert.Same(Get<TabPage>(main, "tabPage1"), Get<TabControl>(main, "tabControl1").SelectedTab);
-                Assert.Equal(1, Get<TabControl>(main, "tabControl1").TabPages.Count);
+                Assert.Single(Get<TabControl>(main, "tabControl1").TabPages);
                 Assert.True(Get<Button>(main, "button1").Enabled);
                 Assert.Equal("Browse...", Get<Button>(main, "button1").Text);
             });

@@ -196,6 +196,9 @@ namespace oblaria.Tests
         {
             OnUi(() => Get<MB.Controls.ColorSlider>(main, "colorSlider_sizeofphotomosaic").Value = 30);
             Assert.StartsWith("720*480 pixels(0.3 MP)", OnUi(() => Get<Label>(main, "labelSizeInPixels").Text));
+            main.intLevels = 3;
+            Assert.StartsWith("1440*960 pixels(1.4 MP)", OnUi(() => { main.UpdateLabelWithSize(); return Get<Label>(main, "labelSizeInPixels").Text; }));
+            main.intLevels = 2;
             Guid format;
             using (Bitmap jpeg = Save("saved.jpg", 1, out format))
             {
