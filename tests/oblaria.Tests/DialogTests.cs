@@ -22,8 +22,7 @@ namespace oblaria.Tests
         public void Options_opens_with_the_present_values_and_OK_saves_the_changes_while_Cancel_keeps_them()
         {
             MainForm main = Start(true);
-            ManualResetEventSlim done = OnUiAsync(() => Call(main, "toolStripMenuItem1_Click", main, EventArgs.Empty));
-            AnswerForm("Options", form =>
+            OpenAndAnswer(() => Call(main, "toolStripMenuItem1_Click", main, EventArgs.Empty), "Options", form =>
             {
                 Options options = (Options)form;
                 Assert.Equal(85, options.colorSlider1.Value);
@@ -33,7 +32,6 @@ namespace oblaria.Tests
                 options.panel_cropColor.BackColor = Color.FromArgb(255, 0, 0);
                 options.radioButton_pad.Checked = true;
             }, DialogResult.OK);
-            Assert.True(done.Wait(60000));
             IniFileWorker ini = new IniFileWorker(OptionsIni);
             Assert.Equal(new[] { "70", "80", "255", "0", "1" }, new[] { ini.ReadValue("BaseOfImages", "long_Save_CashQuality"), ini.ReadValue("BaseOfImages", "intOutputJPEGQuality"),
                 ini.ReadValue("AdditionalOptions", "intBackColor_R"), ini.ReadValue("AdditionalOptions", "intBackColor_G"), ini.ReadValue("AdditionalOptions", "intTypeOfImport") });
@@ -41,8 +39,7 @@ namespace oblaria.Tests
             Stop();
 
             main = Start(false);
-            done = OnUiAsync(() => Call(main, "toolStripMenuItem1_Click", main, EventArgs.Empty));
-            AnswerForm("Options", form =>
+            OpenAndAnswer(() => Call(main, "toolStripMenuItem1_Click", main, EventArgs.Empty), "Options", form =>
             {
                 Options options = (Options)form;
                 Assert.Equal(70, options.colorSlider1.Value);
@@ -50,20 +47,17 @@ namespace oblaria.Tests
                 Assert.True(options.radioButton_pad.Checked);
                 options.colorSlider1.Value = 20;
             }, DialogResult.Cancel);
-            Assert.True(done.Wait(60000));
             Assert.Equal(70, main.long_Save_CashQuality);
             Assert.Equal(saved, File.ReadAllText(OptionsIni));
 
             AddFolder(main, WriteLibrary("options", 1, 10));
             string other = Path.Combine(Path.GetTempPath(), "oblaria-tests", "other base");
             if (Directory.Exists(other)) Directory.Delete(other, true);
-            done = OnUiAsync(() => Call(main, "toolStripMenuItem1_Click", main, EventArgs.Empty));
-            AnswerForm("Options", form =>
+            OpenAndAnswer(() => Call(main, "toolStripMenuItem1_Click", main, EventArgs.Empty), "Options", form =>
             {
                 ((Options)form).radioButton2.Checked = true;
                 ((Options)form).label_SelectedFolder.Text = other;
             }, DialogResult.OK);
-            Assert.True(done.Wait(60000));
             Assert.True(File.Exists(Path.Combine(other, "database", "maindb2.db")));
             Assert.Equal(0, OnUi(() => Get<CheckedListBox>(main, "checkedListBox1").Items.Count));
             Stop();
@@ -79,9 +73,7 @@ namespace oblaria.Tests
                 MainForm main = Start(true);
                 ToolStripItem[] items = OnUi(() => Get<ToolStripMenuItem>(main, "languageЯзыкToolStripMenuItem").DropDownItems.Cast<ToolStripItem>().ToArray());
                 Assert.Equal(new[] { "Deutsch", "English" }, items.Select(i => i.Text).ToArray());
-                ManualResetEventSlim done = OnUiAsync(() => items[0].PerformClick());
-                AnswerForm("ChangeLanguageCloseNotify", null, DialogResult.Abort);
-                Assert.True(done.Wait(60000));
+                OpenAndAnswer(() => items[0].PerformClick(), "ChangeLanguageCloseNotify", null, DialogResult.Abort);
                 Assert.Equal("Deutsch", new IniFileWorker(Path.Combine(BaseFolder, "params", "InitParams.ini")).ReadValue("Language", "Name"));
                 Stop();
                 main = Start(false);
@@ -100,12 +92,10 @@ namespace oblaria.Tests
         {
             string path = Registry.CurrentUser.Name + EnterRegistrationKey.RegistrationKeyPath;
             MainForm main = Start(true);
-            ManualResetEventSlim done = OnUiAsync(() => Call(main, "toolStripMenuItem10_Click", main, EventArgs.Empty));
-            AnswerForm("EnterRegistrationKey", form => ((EnterRegistrationKey)form).Key = "", DialogResult.OK);
-            Assert.True(done.Wait(60000));
+            OpenAndAnswer(() => Call(main, "toolStripMenuItem10_Click", main, EventArgs.Empty), "EnterRegistrationKey", form => ((EnterRegistrationKey)form).Key = "", DialogResult.OK);
             Assert.Equal("", (string)Registry.GetValue(path, "Key", ""));
 
-            done = OnUiAsync(() => Call(main, "toolStripMenuItem10_Click", main, EventArgs.Empty));
+            ManualResetEventSlim done = OnUiAsync(() => Call(main, "toolStripMenuItem10_Click", main, EventArgs.Empty));
             AnswerForm("EnterRegistrationKey", form => ((EnterRegistrationKey)form).Key = "ABCD-1234", DialogResult.OK);
             AnswerMessageBox(DialogResult.OK);
             Assert.True(done.Wait(60000));
@@ -139,14 +129,12 @@ namespace oblaria.Tests
         public void About_shows_the_product_and_version()
         {
             MainForm main = Start(true);
-            ManualResetEventSlim done = OnUiAsync(() => Call(main, "MenuItemAbout_Click", main, EventArgs.Empty));
-            AnswerForm("AboutBox", form =>
+            OpenAndAnswer(() => Call(main, "MenuItemAbout_Click", main, EventArgs.Empty), "AboutBox", form =>
             {
                 AboutBox about = (AboutBox)form;
                 Assert.Equal("Evlalin Photo Collage Maker", about.labelProductName.Text);
                 Assert.Equal("Version 1.1.4", about.labelVersion.Text);
             }, DialogResult.OK);
-            Assert.True(done.Wait(60000));
             Stop();
         }
 
@@ -194,9 +182,7 @@ namespace oblaria.Tests
                 MainForm.strServerURL = "http://127.0.0.1:" + port;
                 OnUi(() => Call(main, "toolStripMenuItem8_Click", main, EventArgs.Empty));
                 version = "1.2.0";
-                ManualResetEventSlim done = OnUiAsync(() => Call(main, "toolStripMenuItem8_Click", main, EventArgs.Empty));
-                AnswerMessageBox(DialogResult.No);
-                Assert.True(done.Wait(60000));
+                OpenAndAnswer(() => Call(main, "toolStripMenuItem8_Click", main, EventArgs.Empty), "MessageBoxForm", null, DialogResult.No);
                 Stop();
             }
             finally

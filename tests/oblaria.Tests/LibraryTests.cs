@@ -97,17 +97,11 @@ namespace oblaria.Tests
             Assert.Equal(2, Folders(main).Count);
 
             OnUi(() => Get<CheckedListBox>(main, "checkedListBox1").SelectedIndex = 0);
-            ManualResetEventSlimWait(OnUiAsync(() => Call(main, "button2_Click", main, System.EventArgs.Empty)), DialogResult.Yes);
+            OpenAndAnswer(() => Call(main, "button2_Click", main, System.EventArgs.Empty), "MessageBoxForm", null, DialogResult.Yes);
             Assert.Equal(new[] { other.IdFolders }, Folders(main).Select(f => f.IdFolders).ToArray());
             Assert.Equal(0L, Count(main, "Originals"));
             Assert.Equal(0L, Count(main, "CARCI"));
             Stop();
-        }
-
-        private static void ManualResetEventSlimWait(System.Threading.ManualResetEventSlim done, DialogResult answer)
-        {
-            AnswerMessageBox(answer);
-            Assert.True(done.Wait(60000));
         }
 
         [Fact]

@@ -63,8 +63,7 @@ namespace oblaria.Tests
         public void Additional_settings_apply_to_the_next_create_and_are_there_after_a_restart()
         {
             MainForm main = Start(true);
-            System.Threading.ManualResetEventSlim done = OnUiAsync(() => Call(main, "button9_Click", main, EventArgs.Empty));
-            AnswerForm("AdditionalSettings", form =>
+            OpenAndAnswer(() => Call(main, "button9_Click", main, EventArgs.Empty), "AdditionalSettings", form =>
             {
                 AdditionalSettings dialog = (AdditionalSettings)form;
                 dialog.numericUpDown_levels.Value = 3;
@@ -72,7 +71,6 @@ namespace oblaria.Tests
                 dialog.checkBox_deleteDubles.Checked = false;
                 dialog.comboBox_areas.SelectedIndex = 1;
             }, DialogResult.OK);
-            Assert.True(done.Wait(60000));
             Assert.Equal(new[] { 3, 2, 2 }, new[] { main.intLevels, main.intRadiusOfDuplicates, main.intTypeOfAreasIncluded });
             Assert.False(main.isDeleteDubles || main.isWaitAreasInclude);
             Stop();
@@ -80,9 +78,7 @@ namespace oblaria.Tests
             Assert.Equal(new[] { 3, 2, 2 }, new[] { main.intLevels, main.intRadiusOfDuplicates, main.intTypeOfAreasIncluded });
             Assert.False(main.isDeleteDubles);
 
-            done = OnUiAsync(() => Call(main, "button9_Click", main, EventArgs.Empty));
-            AnswerForm("AdditionalSettings", form => ((AdditionalSettings)form).numericUpDown_levels.Value = 1, DialogResult.Cancel);
-            Assert.True(done.Wait(60000));
+            OpenAndAnswer(() => Call(main, "button9_Click", main, EventArgs.Empty), "AdditionalSettings", form => ((AdditionalSettings)form).numericUpDown_levels.Value = 1, DialogResult.Cancel);
             Assert.Equal(3, main.intLevels);
             Stop();
         }

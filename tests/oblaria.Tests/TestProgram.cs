@@ -105,6 +105,17 @@ namespace oblaria.Tests
             }
         }
 
+        /// <summary>
+        /// Runs the action, which opens a modal dialog or message box, on the window's thread;
+        /// answers that form as AnswerForm does and waits until the action has returned.
+        /// </summary>
+        public static void OpenAndAnswer(Action open, string typeName, Action<Form> fill, DialogResult answer)
+        {
+            ManualResetEventSlim done = OnUiAsync(open);
+            AnswerForm(typeName, fill, answer);
+            Assert.True(done.Wait(60000));
+        }
+
         public static void AnswerMessageBox(DialogResult answer)
         {
             AnswerForm("MessageBoxForm", null, answer);
