@@ -66,23 +66,18 @@ namespace oblaria
                 for (int i = 0; i < lines.Count; i++)
                 {
                     string name;
-                    if (IsSection(lines[i], out name)) { current = name; continue; }
+                    bool isSection = IsSection(lines[i], out name);
+                    if (isSection) current = name;
                     if (!string.Equals(current, Section, System.StringComparison.OrdinalIgnoreCase)) continue;
+                    // A new key goes after the last line of the section that is not blank.
                     if (lines[i].Trim().Length > 0) sectionEnd = i + 1;
+                    if (isSection) continue;
                     int eq = lines[i].IndexOf('=');
                     if (eq > 0 && string.Equals(lines[i].Substring(0, eq).Trim(), Key, System.StringComparison.OrdinalIgnoreCase))
                     {
                         lines[i] = Key + "=" + Value;
                         File.WriteAllLines(path, lines, Encoding.UTF8);
                         return;
-                    }
-                }
-                if (sectionEnd < 0)
-                {
-                    for (int i = 0; i < lines.Count; i++)
-                    {
-                        string name;
-                        if (IsSection(lines[i], out name) && string.Equals(name, Section, System.StringComparison.OrdinalIgnoreCase)) sectionEnd = i + 1;
                     }
                 }
                 if (sectionEnd < 0)

@@ -53,26 +53,19 @@ public partial class MainForm : Form
         {
             List<string> wanted = new List<string>();
             foreach (string extension in extensions) wanted.Add(extension.ToUpperInvariant());
-            foreach (string file in Directory.GetFiles(folder, "*", includeSubfolders ? SearchOption.AllDirectories : SearchOption.TopDirectoryOnly))
+            string[] found = Directory.GetFiles(folder, "*", includeSubfolders ? SearchOption.AllDirectories : SearchOption.TopDirectoryOnly);
+            Array.Sort(found, StringComparer.Ordinal);
+            foreach (string file in found)
             {
                 if (wanted.Contains(Path.GetExtension(file).ToUpperInvariant()))
                 {
                     files.Add(new FileData(file));
                 }
             }
-            files.Sort(new FileDataComparer());
         }
         catch (IOException) { }
         catch (UnauthorizedAccessException) { }
         return files;
-    }
-
-    private class FileDataComparer : IComparer
-    {
-        public int Compare(object x, object y)
-        {
-            return string.CompareOrdinal(((FileData)x).FullName, ((FileData)y).FullName);
-        }
     }
 
     /// <summary>
