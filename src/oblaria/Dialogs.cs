@@ -232,7 +232,7 @@ namespace oblaria
         {
             Text = MainForm.Instance.GS("Language");
             label1.Text = "The new language shows when the program starts again.";
-            label1.Height = 32;
+            label1.SetBounds(8, 8, 264, 32);
             textBox1.Visible = false;
             button1.Text = "Close the program now";
             button2.Text = "At the next start";
@@ -243,6 +243,9 @@ namespace oblaria
             cancel.DialogResult = DialogResult.Cancel;
             CancelButton = cancel;
             ClientSize = new Size(280, 124);
+            // The base has already scaled its controls to the font; scale all again from the
+            // design units used above.
+            AutoScaleDimensions = new SizeF(6F, 13F);
         }
     }
 

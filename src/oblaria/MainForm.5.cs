@@ -384,6 +384,9 @@ namespace oblaria
                             FolderNode btfolder = ((FolderNode)Folders[i]);
                             this.checkedListBox1.Items.Add(btfolder, btfolder.chacked);
                         }
+                        // Mono paints each added item before it records the tick, so the list is
+                        // painted again once all ticks are in.
+                        this.checkedListBox1.Invalidate();
                         ShowNumberOfSelectedOriginals();
                         this.ChackPrevNext();
                     }

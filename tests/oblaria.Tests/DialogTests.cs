@@ -35,10 +35,11 @@ namespace oblaria.Tests
             IniFileWorker ini = new IniFileWorker(OptionsIni);
             Assert.Equal(new[] { "70", "80", "255", "0", "1" }, new[] { ini.ReadValue("BaseOfImages", "long_Save_CashQuality"), ini.ReadValue("BaseOfImages", "intOutputJPEGQuality"),
                 ini.ReadValue("AdditionalOptions", "intBackColor_R"), ini.ReadValue("AdditionalOptions", "intBackColor_G"), ini.ReadValue("AdditionalOptions", "intTypeOfImport") });
-            string saved = File.ReadAllText(OptionsIni);
             Stop();
 
             main = Start(false);
+            PumpUntil(() => main.bool_isUpdateUatoChecked);
+            string saved = File.ReadAllText(OptionsIni);
             OpenAndAnswer(() => Call(main, "toolStripMenuItem1_Click", main, EventArgs.Empty), "Options", form =>
             {
                 Options options = (Options)form;
@@ -73,7 +74,12 @@ namespace oblaria.Tests
                 MainForm main = Start(true);
                 ToolStripItem[] items = OnUi(() => Get<ToolStripMenuItem>(main, "languageЯзыкToolStripMenuItem").DropDownItems.Cast<ToolStripItem>().ToArray());
                 Assert.Equal(new[] { "Deutsch", "English" }, items.Select(i => i.Text).ToArray());
-                OpenAndAnswer(() => items[0].PerformClick(), "ChangeLanguageCloseNotify", null, DialogResult.Abort);
+                OpenAndAnswer(() => items[0].PerformClick(), "ChangeLanguageCloseNotify", form =>
+                {
+                    Control bar = form.Controls.OfType<StatusBar>().Single();
+                    Assert.All(form.Controls.Cast<Control>().Where(c => c.Visible && c != bar), c => Assert.True(c.Right <= form.ClientSize.Width && c.Bottom <= bar.Top
+                        && (!(c is Button) || TextRenderer.MeasureText(c.Text, c.Font).Width < c.Width), c.Text));
+                }, DialogResult.Abort);
                 Assert.Equal("Deutsch", new IniFileWorker(Path.Combine(BaseFolder, "params", "InitParams.ini")).ReadValue("Language", "Name"));
                 Stop();
                 main = Start(false);

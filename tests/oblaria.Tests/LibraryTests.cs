@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Windows.Forms;
 using Xunit;
 using static oblaria.Tests.TestProgram;
@@ -78,6 +79,50 @@ namespace oblaria.Tests
             OnUi(() => Get<CheckedListBox>(main, "checkedListBox1").SetItemChecked(0, true));
             Assert.Equal(5, OnUi(() => Get<int>(main, "intnumberOfSelectedOriginals")));
             Assert.Equal(40, OnUi(() => main.dm_local.SelectAllCARCIToArrayList()).Count);
+            Stop();
+        }
+
+        /// <summary>
+        /// The first folder's box as the screen shows it, once two looks in a row agree.
+        /// </summary>
+        private static string DrawnBox(CheckedListBox list)
+        {
+            string drawn = null, before;
+            do
+            {
+                before = drawn;
+                Thread.Sleep(50);
+                drawn = OnUi(() =>
+                {
+                    list.Update();
+                    Rectangle box = list.RectangleToScreen(list.GetItemRectangle(0));
+                    using (Bitmap shot = new Bitmap(14, box.Height))
+                    {
+                        using (Graphics g = Graphics.FromImage(shot)) g.CopyFromScreen(box.Location, Point.Empty, shot.Size);
+                        return string.Join(",", Enumerable.Range(0, shot.Width * shot.Height).Select(i => shot.GetPixel(i % shot.Width, i / shot.Width).ToArgb()));
+                    }
+                });
+            } while (drawn != before);
+            return drawn;
+        }
+
+        [Fact]
+        public void Refresh_list_draws_each_folder_ticked_as_stored()
+        {
+            MainForm main = Start(true);
+            OnUi(() => main.LoadMasterImage(WriteMaster("ticks.jpg", 600, 400)));
+            OnUi(() => Get<TabControl>(main, "tabControl1").SelectedTab = Get<TabPage>(main, "tabPage2"));
+            AddFolder(main, WriteLibrary("drawn", 2, 11));
+            CheckedListBox list = Get<CheckedListBox>(main, "checkedListBox1");
+            OnUi(() => Call(main, "button12_Click", main, System.EventArgs.Empty));
+            string ticked = DrawnBox(list);
+            OnUi(() => list.SetItemChecked(0, false));
+            string unticked = DrawnBox(list);
+            Assert.NotEqual(ticked, unticked);
+            OnUi(() => Call(main, "button12_Click", main, System.EventArgs.Empty));
+            Assert.Equal(unticked, DrawnBox(list));
+            OnUi(() => list.SetItemChecked(0, true));
+            Assert.Equal(ticked, DrawnBox(list));
             Stop();
         }
 
