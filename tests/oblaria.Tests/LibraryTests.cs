@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using System.Windows.Forms;
 using Xunit;
 using static oblaria.Tests.TestProgram;
@@ -87,22 +86,19 @@ namespace oblaria.Tests
         /// </summary>
         private static string DrawnBox(CheckedListBox list)
         {
-            string drawn = null, before;
-            do
+            string drawn = null;
+            PumpUntil(() =>
             {
-                before = drawn;
-                Thread.Sleep(50);
-                drawn = OnUi(() =>
+                Rectangle box = list.RectangleToScreen(list.GetItemRectangle(0));
+                using (Bitmap shot = new Bitmap(14, box.Height))
                 {
-                    list.Update();
-                    Rectangle box = list.RectangleToScreen(list.GetItemRectangle(0));
-                    using (Bitmap shot = new Bitmap(14, box.Height))
-                    {
-                        using (Graphics g = Graphics.FromImage(shot)) g.CopyFromScreen(box.Location, Point.Empty, shot.Size);
-                        return string.Join(",", Enumerable.Range(0, shot.Width * shot.Height).Select(i => shot.GetPixel(i % shot.Width, i / shot.Width).ToArgb()));
-                    }
-                });
-            } while (drawn != before);
+                    using (Graphics g = Graphics.FromImage(shot)) g.CopyFromScreen(box.Location, Point.Empty, shot.Size);
+                    string now = string.Join(",", Enumerable.Range(0, shot.Width * shot.Height).Select(i => shot.GetPixel(i % shot.Width, i / shot.Width).ToArgb()));
+                    bool same = now == drawn;
+                    drawn = now;
+                    return same;
+                }
+            });
             return drawn;
         }
 

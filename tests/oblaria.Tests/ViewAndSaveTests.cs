@@ -182,6 +182,9 @@ namespace oblaria.Tests
                 Set(main, "MainImage2", ((Bitmap)main.MainImage).Clone(new Rectangle(0, 0, main.MainImage.Width, main.MainImage.Height), PixelFormat.Format32bppPArgb));
                 new System.Threading.Thread(main.methodSavingOfMosaic) { IsBackground = true }.Start(0);
             });
+            // As in the program, the window's progress timer sees the save running before its end
+            // message is answered; only then does it enable the save again when the save ends.
+            PumpUntil(() => Get<bool>(main, "bool_firstStart_sp"));
             AnswerMessageBox(DialogResult.OK);
             PumpUntil(() => Get<Button>(main, "bSave").Enabled && !main.boolStartSavingOfMosaicFactoryRunning);
             using (Bitmap saved = new Bitmap(file))
