@@ -251,14 +251,14 @@ namespace oblaria.Tests
             return node;
         }
 
+        /// <summary>
+        /// Waits until every import worker has ended and the window's timer has handled the end,
+        /// so that no refill of the folder list is still to come.
+        /// </summary>
         public static void WaitForImport(MainForm main)
         {
             PumpUntil(() => main.stackForNewAddedFiles.Count == 0 && main.int_forstatus_N_stackForNewAddedFiles == 0
-                && !Get<bool>(main, "boolNewAddedFilesFactoryRunning_1") && !Get<bool>(main, "boolNewAddedFilesFactoryRunning_2")
-                && !Get<bool>(main, "boolNewAddedFilesFactoryRunning_3") && !Get<bool>(main, "boolNewAddedFilesFactoryRunning_4")
-                && !Get<bool>(main, "boolNewAddedFilesFactoryRunning_5") && !Get<bool>(main, "boolNewAddedFilesFactoryRunning_6")
-                && !Get<bool>(main, "boolNewAddedFilesFactoryRunning_7") && !Get<bool>(main, "boolNewAddedFilesFactoryRunning_8")
-                && !main.bool_Is4ThreadsFinishFlag);
+                && Enumerable.Range(1, 8).All(i => Get<Thread>(main, "thread_" + i)?.IsAlive != true) && !main.bool_Is4ThreadsFinishFlag);
             OnUi(() => main.FillListOfFolders());
         }
 
