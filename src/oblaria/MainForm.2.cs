@@ -489,7 +489,7 @@ namespace oblaria
 									Instance.WriteLogFile1("x_10");
 									count1++;
 									Instance.WriteLogFile1("x_11");
-									if ((zz1.isSelected = true) & zz1.newIdMD5 == ((CellImage)this.cellImages_2x2Box[idOfRnd]).MD5)
+									if ((zz1.isSelected == true) & zz1.newIdMD5 == ((CellImage)this.cellImages_2x2Box[idOfRnd]).MD5)
 									{
 										Instance.WriteLogFile1("x_12");
 										flag777 = false;
@@ -510,7 +510,7 @@ namespace oblaria
 								flag777 = true;
 								Random ss = new Random((int)System.DateTime.Now.Ticks);
 								Instance.WriteLogFile1("x_15");
-								int rnd = ss.Next(0, zzzz2.array.Length - 1);
+								int rnd = ss.Next(0, zzzz2.array.Length);
 								Instance.WriteLogFile1("x_16");
 								idOfRnd = zzzz2.array[rnd];
 								Instance.WriteLogFile1("x_17");

@@ -127,6 +127,8 @@ namespace oblaria
 
     //===============================================================
     public ArrayList QueueElementsArrayList = new System.Collections.ArrayList();
+    // The queue rows that a worker has taken from the stack and not yet finished, by IdQueue.
+    public Hashtable QueueElementsInWork = Hashtable.Synchronized(new Hashtable());
     public bool boolIsEnableSaveButton_id_entered = true;
 
     public Color activeColor = Color.DarkGray;

@@ -16,9 +16,9 @@ namespace oblaria
         #region methodes for parser application
 
         /// <summary>
-        /// Does nothing for a missing file. Any failure while hashing, loading or resizing is
-        /// swallowed and leaves the label and caption as they were. Fields set before the failure,
-        /// such as strImageName, keep their new values.
+        /// Does nothing for a missing file. Any failure while hashing, loading or resizing leaves
+        /// the label and caption as they were and is passed on to the caller, which reports it and
+        /// puts back the name of the picture still loaded.
         /// </summary>
         public void OpeningSourceFile(string filename)
         {
@@ -44,7 +44,7 @@ namespace oblaria
                     // image releases the lock Image.FromFile holds on the file. Passing width and
                     // height draws at pixel size rather than scaling by the file's resolution.
                     Graphics gSourceMain = Graphics.FromImage(newbmpMain);
-                    gSourceMain.FillRectangle(new SolidBrush(Color.FromArgb(intBackColor_R, intBackColor_G, intBackColor_B)), 0, 0, newbmpMain.Width, newbmpMain.Height);
+                    using (SolidBrush backBrush = new SolidBrush(Color.FromArgb(intBackColor_R, intBackColor_G, intBackColor_B))) gSourceMain.FillRectangle(backBrush, 0, 0, newbmpMain.Width, newbmpMain.Height);
                     gSourceMain.DrawImage(MainImage, 0, 0, MainImage.Width, MainImage.Height);
                     MainImage.Dispose();
                     gSourceMain.Dispose();
@@ -60,7 +60,9 @@ namespace oblaria
                     SetCaptionOfMainWindow(strImageName);
                 }
                 catch
-                { }
+                {
+                    throw;
+                }
             }
         }
 
@@ -228,9 +230,8 @@ namespace oblaria
 
         /// <summary>
         /// A new dialog is created on every call, so the filter and settings are applied again each
-        /// time. The remembered folder is used only if it still exists. OpeningSourceFile swallows
-        /// its own errors, so the catch below only sees failures from the name handling, initImage
-        /// or initImage2.
+        /// time. The remembered folder is used only if it still exists. A picture that cannot be
+        /// read is reported below, and the names of the picture still loaded are put back.
         /// </summary>
         public void LoadMasterImage()
         {
@@ -256,6 +257,7 @@ namespace oblaria
             openFileDialog1.ShowHelp = true;
             if (openFileDialog1.ShowDialog() == DialogResult.OK)
             {
+                string previousImageName = strImageName, previousSourceImage = global_strLastOpenedSourceImage;
                 try
                 {
                     strImageName = openFileDialog1.FileName;               
@@ -269,6 +271,8 @@ namespace oblaria
                 }
                 catch(Exception exp)
                 {
+                    strImageName = previousImageName;
+                    global_strLastOpenedSourceImage = previousSourceImage;
                     MessageBox.Show("Error: Could not read file from disk. Original error: " + exp.Message);
                 }
             }                        
@@ -277,10 +281,12 @@ namespace oblaria
         /// <summary>
         /// Loads without a dialog and sets bool_firstImage_was_loaded, which the dialog version
         /// does not. OpeningSourceFile ignores a missing file, but initImage and initImage2 still
-        /// run with the previously loaded image.
+        /// run with the previously loaded image. A file that cannot be read is reported as in the
+        /// dialog version.
         /// </summary>
         public void LoadMasterImage(String filename)
         {
+            string previousImageName = strImageName, previousSourceImage = global_strLastOpenedSourceImage;
             try
             {
                 strImageName = filename;
@@ -293,6 +299,8 @@ namespace oblaria
             }
             catch (Exception exp)
             {
+                strImageName = previousImageName;
+                global_strLastOpenedSourceImage = previousSourceImage;
                 MessageBox.Show("Error: Could not read file from disk. Original error: " + exp.Message);
             }        
         }
@@ -403,12 +411,20 @@ namespace oblaria
         #region methodes for Queue of the new files
         /// <summary>
         /// Loads every row of the database queue into the stack, replacing what it held, including
-        /// rows from earlier folders that are still queued. No threads are started here;
-        /// timer2_Tick pops the elements and starts the workers.
+        /// rows from earlier folders that are still queued, but not the rows that a worker is
+        /// still processing. No threads are started here; timer2_Tick pops the elements and
+        /// starts the workers.
         /// </summary>
         public void RunQueueFactory()
         {
             QueueElementsArrayList = Instance.dm_local.GetQueueElementsArrayList();
+            for (int i = QueueElementsArrayList.Count - 1; i >= 0; i--)
+            {
+                if (QueueElementsInWork.ContainsKey(((QueueElement)QueueElementsArrayList[i]).IdQueue))
+                {
+                    QueueElementsArrayList.RemoveAt(i);
+                }
+            }
             PutArrayListWithNewFilesToStackFactory(QueueElementsArrayList);
             if (QueueElementsArrayList.Count > 0)
             {
@@ -528,6 +544,16 @@ namespace oblaria
             }
             this.intCountOfStackForForNewAddedFiles = this.stackForNewAddedFiles.Count;
         }
+
+        /// <summary>
+        /// Takes the top element for a worker and records it as in work until the worker ends.
+        /// </summary>
+        public QueueElement PopQueueElementForWorker()
+        {
+            QueueElement element = (QueueElement)this.stackForNewAddedFiles.Pop();
+            QueueElementsInWork[element.IdQueue] = element;
+            return element;
+        }
         #endregion
 
 
@@ -574,7 +600,7 @@ namespace oblaria
                     this.thread_1.Priority = ThreadPriority.Normal;
                     // In the code shown, elements are popped only here, on the timer's thread; the
                     // workers only read the stack's Count.
-                    this.thread_1.Start(this.stackForNewAddedFiles.Pop());
+                    this.thread_1.Start(PopQueueElementForWorker());
                 }
                 // In parser mode only worker 1 is started, and methodNewAddedFilesFactory_1 is the
                 // only worker that checks IsItParserMode.
@@ -594,7 +620,7 @@ namespace oblaria
                             this.thread_2 = new Thread(new ParameterizedThreadStart(methodNewAddedFilesFactory_2));
                             this.thread_2.IsBackground = true;
                             this.thread_2.Priority = ThreadPriority.Normal;
-                            this.thread_2.Start(this.stackForNewAddedFiles.Pop());
+                            this.thread_2.Start(PopQueueElementForWorker());
                         }
                     }
                     if (intProcessorCount >= 4)
@@ -609,7 +635,7 @@ namespace oblaria
                             this.thread_3 = new Thread(new ParameterizedThreadStart(methodNewAddedFilesFactory_3));
                             this.thread_3.IsBackground = true;
                             this.thread_3.Priority = ThreadPriority.Normal;
-                            this.thread_3.Start(this.stackForNewAddedFiles.Pop());
+                            this.thread_3.Start(PopQueueElementForWorker());
                         }
                         if (this.stackForNewAddedFiles.Count > 0
                             && (Instance.boolIsSlideShowMode == false)
@@ -621,7 +647,7 @@ namespace oblaria
                             this.thread_4 = new Thread(new ParameterizedThreadStart(methodNewAddedFilesFactory_4));
                             this.thread_4.IsBackground = true;
                             this.thread_4.Priority = ThreadPriority.Normal;
-                            this.thread_4.Start(this.stackForNewAddedFiles.Pop());
+                            this.thread_4.Start(PopQueueElementForWorker());
                         }
                     }
                     if (intProcessorCount >= 6)
@@ -636,7 +662,7 @@ namespace oblaria
                             this.thread_5 = new Thread(new ParameterizedThreadStart(methodNewAddedFilesFactory_5));
                             this.thread_5.IsBackground = true;
                             this.thread_5.Priority = ThreadPriority.Normal;
-                            this.thread_5.Start(this.stackForNewAddedFiles.Pop());
+                            this.thread_5.Start(PopQueueElementForWorker());
                         }
                         if (this.stackForNewAddedFiles.Count > 0
                             && (Instance.boolIsSlideShowMode == false)
@@ -648,7 +674,7 @@ namespace oblaria
                             this.thread_6 = new Thread(new ParameterizedThreadStart(methodNewAddedFilesFactory_6));
                             this.thread_6.IsBackground = true;
                             this.thread_6.Priority = ThreadPriority.Normal;
-                            this.thread_6.Start(this.stackForNewAddedFiles.Pop());
+                            this.thread_6.Start(PopQueueElementForWorker());
                         }
                         if (this.stackForNewAddedFiles.Count > 0
                             && (Instance.boolIsSlideShowMode == false)
@@ -660,7 +686,7 @@ namespace oblaria
                             this.thread_7 = new Thread(new ParameterizedThreadStart(methodNewAddedFilesFactory_7));
                             this.thread_7.IsBackground = true;
                             this.thread_7.Priority = ThreadPriority.Normal;
-                            this.thread_7.Start(this.stackForNewAddedFiles.Pop());
+                            this.thread_7.Start(PopQueueElementForWorker());
                         }
                         if (this.stackForNewAddedFiles.Count > 0
                             && (Instance.boolIsSlideShowMode == false)
@@ -672,7 +698,7 @@ namespace oblaria
                             this.thread_8 = new Thread(new ParameterizedThreadStart(methodNewAddedFilesFactory_8));
                             this.thread_8.IsBackground = true;
                             this.thread_8.Priority = ThreadPriority.Normal;
-                            this.thread_8.Start(this.stackForNewAddedFiles.Pop());
+                            this.thread_8.Start(PopQueueElementForWorker());
                         }
                     }
                 }
@@ -778,6 +804,7 @@ namespace oblaria
             // The worker's own flag is cleared before the check below, so the last worker to
             // finish sees every flag false and sets bool_Is4ThreadsFinishFlag; timer2_Tick then
             // refreshes the folder list on the UI thread.
+            QueueElementsInWork.Remove(btNewFileToAdd.IdQueue);
             this.boolNewAddedFilesFactoryRunning_1 = false;
             this.int_forstatus_N_stackForNewAddedFiles = stackForNewAddedFiles.Count;
             // This condition is the same in all eight workers and covers flags 1 to 8.
@@ -833,6 +860,7 @@ namespace oblaria
             {
                 Instance.dm_local.DeleteFromQueue(btNewFileToAdd);                
             }
+            QueueElementsInWork.Remove(btNewFileToAdd.IdQueue);
             this.boolNewAddedFilesFactoryRunning_2 = false;
             this.int_forstatus_N_stackForNewAddedFiles = stackForNewAddedFiles.Count;
             if (stackForNewAddedFiles.Count == 0
@@ -887,6 +915,7 @@ namespace oblaria
             {
                 Instance.dm_local.DeleteFromQueue(btNewFileToAdd);
             }
+            QueueElementsInWork.Remove(btNewFileToAdd.IdQueue);
             this.boolNewAddedFilesFactoryRunning_3 = false;            
             this.int_forstatus_N_stackForNewAddedFiles = stackForNewAddedFiles.Count;
             if (stackForNewAddedFiles.Count == 0
@@ -941,6 +970,7 @@ namespace oblaria
             {
                 Instance.dm_local.DeleteFromQueue(btNewFileToAdd);
             }
+            QueueElementsInWork.Remove(btNewFileToAdd.IdQueue);
             this.boolNewAddedFilesFactoryRunning_4 = false;
             this.int_forstatus_N_stackForNewAddedFiles = stackForNewAddedFiles.Count;
             if (stackForNewAddedFiles.Count == 0
@@ -995,6 +1025,7 @@ namespace oblaria
             {
                 Instance.dm_local.DeleteFromQueue(btNewFileToAdd);
             }
+            QueueElementsInWork.Remove(btNewFileToAdd.IdQueue);
             this.boolNewAddedFilesFactoryRunning_5 = false;
             this.int_forstatus_N_stackForNewAddedFiles = stackForNewAddedFiles.Count;
             if (stackForNewAddedFiles.Count == 0
@@ -1049,6 +1080,7 @@ namespace oblaria
             {
                 Instance.dm_local.DeleteFromQueue(btNewFileToAdd);
             }
+            QueueElementsInWork.Remove(btNewFileToAdd.IdQueue);
             this.boolNewAddedFilesFactoryRunning_6 = false;
             this.int_forstatus_N_stackForNewAddedFiles = stackForNewAddedFiles.Count;
             if (stackForNewAddedFiles.Count == 0
@@ -1103,6 +1135,7 @@ namespace oblaria
             {
                 Instance.dm_local.DeleteFromQueue(btNewFileToAdd);
             }
+            QueueElementsInWork.Remove(btNewFileToAdd.IdQueue);
             this.boolNewAddedFilesFactoryRunning_7 = false;
             this.int_forstatus_N_stackForNewAddedFiles = stackForNewAddedFiles.Count;
             if (stackForNewAddedFiles.Count == 0
@@ -1157,6 +1190,7 @@ namespace oblaria
             {
                 Instance.dm_local.DeleteFromQueue(btNewFileToAdd);
             }
+            QueueElementsInWork.Remove(btNewFileToAdd.IdQueue);
             this.boolNewAddedFilesFactoryRunning_8 = false;
             this.int_forstatus_N_stackForNewAddedFiles = stackForNewAddedFiles.Count;
             if (stackForNewAddedFiles.Count == 0

@@ -38,7 +38,7 @@ if (g_size < 1)
 // Each cell's side is what remains after one 3 px gap per column. In the example above, (300 - 15)
 // / 5 = 57.
 int itemSize = (width - (g_size * 3)) / g_size;
-Size asMinSize = new Size(g_size * itemSize + 6, (element.array.Length / g_size) * (3 + itemSize));
+Size asMinSize = new Size(g_size * itemSize + 6, ((element.array.Length + g_size - 1) / g_size) * (3 + itemSize));
 this.panel3.AutoScrollMargin = (asMinSize);
 this.panel3.AutoScrollMinSize = (asMinSize);
 for (int index1 = 0; index1 < ((element.array.Length / g_size) + g_size); index1++) 
@@ -76,8 +76,8 @@ for (int index1 = 0; index1 < ((element.array.Length / g_size) + g_size); index1
 	}
 }
 
-e.Graphics.DrawRectangle(new Pen(Color.Red, 3f), highlightedImageRectangle.Left, highlightedImageRectangle.Top, highlightedImageRectangle.Width, highlightedImageRectangle.Height);
-e.Graphics.DrawRectangle(new Pen(Color.White, 3f), highlightedImageRectangle.Left - 3, highlightedImageRectangle.Top - 3, highlightedImageRectangle.Width + 6, highlightedImageRectangle.Height + 6);
+using (Pen redPen = new Pen(Color.Red, 3f)) e.Graphics.DrawRectangle(redPen, highlightedImageRectangle.Left, highlightedImageRectangle.Top, highlightedImageRectangle.Width, highlightedImageRectangle.Height);
+using (Pen whitePen = new Pen(Color.White, 3f)) e.Graphics.DrawRectangle(whitePen, highlightedImageRectangle.Left - 3, highlightedImageRectangle.Top - 3, highlightedImageRectangle.Width + 6, highlightedImageRectangle.Height + 6);
 
 		}
 	}
@@ -252,7 +252,7 @@ sizeOfPreview_instance2 = ((int) System.Math.Pow(2.0, (double) (Instance.intLeve
 	
 	Image img2 = new Bitmap(sizeOfPreview_instance, sizeOfPreview_instance2);
 	
-	imgForPreview_Navigator = new Bitmap(Instance.size_ax * this.intSizeOfBoxOfPreviewImageInPixels * ((int) System.Math.Pow(2.0, (double) (Instance.intLevels - 1)) ), (this.intSizeOfMinimalBlockOfSource * Instance.size_by * this.intSizeOfBoxOfPreviewImageInPixels) * ((int) System.Math.Pow(2.0, (double) (Instance.intLevels - 1))));
+	imgForPreview_Navigator = new Bitmap(Instance.size_ax * this.intSizeOfBoxOfPreviewImageInPixels * ((int) System.Math.Pow(2.0, (double) (Instance.intLevels - 1)) ), (Instance.size_by * this.intSizeOfBoxOfPreviewImageInPixels) * ((int) System.Math.Pow(2.0, (double) (Instance.intLevels - 1))));
 	
 	
 	
@@ -399,11 +399,17 @@ public void WriteLogFile1(string str1)
 		// Writes are serialized on cash so threads calling this do not open the log file at the
 		// same time.
 		System.Threading.Monitor.Enter(cash);
+		try
+		{
 			using (StreamWriter outfile = new StreamWriter(GetCurrentApplicationDataFolder_MyPictures1() + @"\evlalin_log.txt", true , Encoding.UTF8)) 
 			{
 				outfile.WriteLine(str1);
 			}
-	System.Threading.Monitor.Exit(cash);	
+		}
+		finally
+		{
+			System.Threading.Monitor.Exit(cash);
+		}
 	}
 }
 #endregion
@@ -701,7 +707,8 @@ private void button2_Click(object sender, System.EventArgs e)
 		object[] array = this.stackForNewAddedFiles.ToArray();
 		this.stackForNewAddedFiles.Clear();
 		
-		for (int index = 0; index < array.Length; index++) 
+		// ToArray lists the top first, so the kept entries are pushed back from the bottom up.
+		for (int index = array.Length - 1; index >= 0; index--) 
 		{
 			QueueElement element = (QueueElement) array[index];
 					if (element.IdFolders != folderNode1.IdFolders) 

@@ -92,7 +92,7 @@ namespace oblaria
                     {
                         color_wait1 = Color.FromArgb(0, 255, 220);
                     }
-                    grDPHOTOMOSIC.FillRectangle(new SolidBrush(color_wait1), new Rectangle(0, 0, bitmap.Width, bitmap.Height));
+                    using (SolidBrush brush_wait1 = new SolidBrush(color_wait1)) grDPHOTOMOSIC.FillRectangle(brush_wait1, new Rectangle(0, 0, bitmap.Width, bitmap.Height));
                     // Nearest-neighbor with no smoothing or pixel offset, so cell images are not
                     // blended at their edges while they are composed.
                     grDPHOTOMOSIC.InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.NearestNeighbor;
@@ -228,7 +228,7 @@ namespace oblaria
                                     {
                                         grGradientDistorted2.DrawImage(MainImage2, desRect_Of_CurrentBlock, srcRect_Of_CurrentBlock, units);
                                     }
-                                    grDPHOTOMOSIC.DrawImage(GetCurrentCellImageWithColorization(newimage, bmpGradientDistorted2), cur_x, cur_y, newimage.Width, newimage.Height);
+                                    using (Bitmap tinted = GetCurrentCellImageWithColorization(newimage, bmpGradientDistorted2)) grDPHOTOMOSIC.DrawImage(tinted, cur_x, cur_y, newimage.Width, newimage.Height);
                                     bmpGradientDistorted2.Dispose();
                                     grGradientDistorted2.Dispose();
 
@@ -282,34 +282,33 @@ namespace oblaria
                         Instance.WriteLogFile1("d_6");
                         // Sets only the DPI stored in the file; the pixel size stays as rendered.
                         bitmap.SetResolution(300, 300);
-                        Stream myStream = saveFileDialog1.OpenFile();
-                        ImageCodecInfo jpgEncoder = GetEncoder(ImageFormat.Jpeg);
-
-                        // FilterIndex is 1-based and follows the dialog's filter order: 1 is JPEG
-                        // at intOutputJPEGQuality, 2 is BMP, 3 is TIFF, 4 is PNG. Any other index
-                        // writes nothing to the stream.
-                        switch (saveFileDialog1.FilterIndex)
+                        using (Stream myStream = saveFileDialog1.OpenFile())
                         {
-                            case 1:
-                                System.Drawing.Imaging.Encoder myEncoder = System.Drawing.Imaging.Encoder.Quality;
-                                EncoderParameters myEncoderParameters = new EncoderParameters(1);
-                                EncoderParameter myEncoderParameter = new EncoderParameter(myEncoder, (long)intOutputJPEGQuality);
-                                myEncoderParameters.Param[0] = myEncoderParameter;
-                                bitmap.Save(myStream, jpgEncoder, myEncoderParameters);
-                                break;
-                            case 2:
-                                bitmap.Save(myStream, System.Drawing.Imaging.ImageFormat.Bmp);
-                                break;
-                            case 3:
-                                bitmap.Save(myStream, System.Drawing.Imaging.ImageFormat.Tiff);
-                                break;
-                            case 4:
-                                bitmap.Save(myStream, System.Drawing.Imaging.ImageFormat.Png);
-                                break;
-                        }
+                            ImageCodecInfo jpgEncoder = GetEncoder(ImageFormat.Jpeg);
 
-                        myStream.Close();
-                        myStream.Dispose();
+                            // FilterIndex is 1-based and follows the dialog's filter order: 1 is JPEG
+                            // at intOutputJPEGQuality, 2 is BMP, 3 is TIFF, 4 is PNG. Any other index
+                            // writes nothing to the stream.
+                            switch (saveFileDialog1.FilterIndex)
+                            {
+                                case 1:
+                                    System.Drawing.Imaging.Encoder myEncoder = System.Drawing.Imaging.Encoder.Quality;
+                                    EncoderParameters myEncoderParameters = new EncoderParameters(1);
+                                    EncoderParameter myEncoderParameter = new EncoderParameter(myEncoder, (long)intOutputJPEGQuality);
+                                    myEncoderParameters.Param[0] = myEncoderParameter;
+                                    bitmap.Save(myStream, jpgEncoder, myEncoderParameters);
+                                    break;
+                                case 2:
+                                    bitmap.Save(myStream, System.Drawing.Imaging.ImageFormat.Bmp);
+                                    break;
+                                case 3:
+                                    bitmap.Save(myStream, System.Drawing.Imaging.ImageFormat.Tiff);
+                                    break;
+                                case 4:
+                                    bitmap.Save(myStream, System.Drawing.Imaging.ImageFormat.Png);
+                                    break;
+                            }
+                        }
                         Instance.WriteLogFile1("d_8");
                         SentandGetURLData("6");
                         MessageBox.Show(
@@ -317,6 +316,10 @@ namespace oblaria
                          GS("str_PhotoMosaicSavedOk"),
                       MessageBoxButtons.OK,
                          MessageBoxIcon.Information);
+                    }
+                    else
+                    {
+                        grDPHOTOMOSIC.Dispose();
                     }
                 }
 
@@ -809,12 +812,12 @@ namespace oblaria
                     this.stackForNewAddedFiles.Clear();
                     bool flagq = true;
                     // Blocks the UI thread, polling every 100 ms, until the cleared queue is empty
-                    // and all four add-file workers have stopped. The reset below starts only
+                    // and all eight add-file workers have stopped. The reset below starts only
                     // after that.
                     while (flagq)
                     {
                         Thread.Sleep(100);
-                        if (this.stackForNewAddedFiles.Count == 0 && !boolNewAddedFilesFactoryRunning_1 && !boolNewAddedFilesFactoryRunning_2 && !boolNewAddedFilesFactoryRunning_3 && !boolNewAddedFilesFactoryRunning_4) { flagq = false; }
+                        if (this.stackForNewAddedFiles.Count == 0 && !boolNewAddedFilesFactoryRunning_1 && !boolNewAddedFilesFactoryRunning_2 && !boolNewAddedFilesFactoryRunning_3 && !boolNewAddedFilesFactoryRunning_4 && !boolNewAddedFilesFactoryRunning_5 && !boolNewAddedFilesFactoryRunning_6 && !boolNewAddedFilesFactoryRunning_7 && !boolNewAddedFilesFactoryRunning_8) { flagq = false; }
                     }
                     testConfigurationFolders();
                     this.dm_local = new DataModel_Local1();
@@ -907,7 +910,7 @@ namespace oblaria
             get
             {
                 string tempstringr = System.Reflection.Assembly.GetExecutingAssembly().GetName().Version.ToString();
-                return tempstringr.Substring(0, tempstringr.Length - 2);
+                return tempstringr.Substring(0, tempstringr.LastIndexOf('.'));
             }
         }
 

@@ -775,6 +775,8 @@ namespace oblaria
             Rectangle dstRect_ = new Rectangle(0, 0, realSize_x, realSize_y);
 
             graphix_.DrawImage(bmp_BackgroundBitmap, srcRect_, dstRect_, GraphicsUnit.Pixel);
+            graphix_.Dispose();
+            bmp_tempResult.Dispose();
 
             #region Наложения и способы наложения
 
@@ -811,7 +813,7 @@ namespace oblaria
                 // Order matters here. Soft light first merges background and overlay, and
                 // transparency is then applied to that merged image, not to the overlay alone as
                 // in type 1.
-                return (Bitmap)tr2.CreateImageAfterTransparentFilter1((Bitmap)sl1.CreateImageAfterSoftLightFilter1(bmp_BackgroundBitmap, overlayOrig));
+                using (Bitmap softLight = (Bitmap)sl1.CreateImageAfterSoftLightFilter1(bmp_BackgroundBitmap, overlayOrig)) return (Bitmap)tr2.CreateImageAfterTransparentFilter1(softLight);
                 
             }
             #endregion 311. Softlight комбинация Softlight и Transparent

@@ -64,10 +64,10 @@ public partial class MainForm : Form
             string directoryName = Path.GetDirectoryName(tempQE.FullName);
             Image imageFromFileName;
             bool flag = false;
-            // The "0000" padding guarantees at least four characters, so Substring(0, 4) cannot
-            // throw on short file names.
-            string text = fileNameWithoutExtension + "0000";
-            if (text.Substring(0, 4) == "oblaria")
+            // The "0000000" padding guarantees at least seven characters, so Substring(0, 7)
+            // cannot throw on short file names.
+            string text = fileNameWithoutExtension + "0000000";
+            if (text.Substring(0, 7) == "oblaria")
             {
                 flag = true;
             }
@@ -175,7 +175,7 @@ public partial class MainForm : Form
                         // A new Bitmap starts out transparent. It is filled with the configured
                         // background before drawing, so that colour is what any uncovered area
                         // shows.
-                        graphics.FillRectangle(new SolidBrush(Color.FromArgb(intBackColor_R, intBackColor_G, intBackColor_B)), 0, 0, bitmap.Width, bitmap.Height);
+                        using (SolidBrush backBrush = new SolidBrush(Color.FromArgb(intBackColor_R, intBackColor_G, intBackColor_B))) graphics.FillRectangle(backBrush, 0, 0, bitmap.Width, bitmap.Height);
                         graphics.DrawImage(imageFromFileName, rectangle2, rectangle, units);
                     }
                     bitmap = (Bitmap)GetResizedImageFromEnotherImage(bitmap, s3, s2, 6);
@@ -208,7 +208,7 @@ public partial class MainForm : Form
                     Rectangle pt_resized = new Rectangle(0, 0, num, num2);
                     bitmap = new Bitmap(num7, num7);
                     Graphics graphics = Graphics.FromImage(bitmap);
-                    graphics.FillRectangle(new SolidBrush(backColor), 0, 0, num7, num7);
+                    using (SolidBrush backBrush = new SolidBrush(backColor)) graphics.FillRectangle(backBrush, 0, 0, num7, num7);
                     Rectangle rectangle2 = new Rectangle(pt_x, pt_y, pt_x2 - pt_x, pt_y2 - pt_y);
                     if (imageFromFileName != null)
                     {
@@ -703,7 +703,7 @@ public partial class MainForm : Form
         panel2.AutoScrollMargin = sizeOfManColage;
         panel2.AutoScrollMinSize = sizeOfManColage;
         e.Graphics.FillRectangle(
-            new SolidBrush(Color.FromArgb(255, 255, 255)), 0, 0, size_ax * num6, size_by * num6);
+            Brushes.White, 0, 0, size_ax * num6, size_by * num6);
         e.Graphics.DrawImage(imgForPreview_Navigator, 
             panel2.AutoScrollPosition.X, panel2.AutoScrollPosition.Y, 
                 size_ax * num6, size_by * num6);
@@ -752,7 +752,7 @@ public partial class MainForm : Form
                                 else
                                 {
                                     e.Graphics.DrawRectangle(
-                                        new Pen(Color.Gray, 1f), 
+                                        Pens.Gray, 
                                         num7 + panel2.AutoScrollPosition.X, 
                                         num8 + panel2.AutoScrollPosition.Y, 
                                         num9, num9);
@@ -770,7 +770,7 @@ public partial class MainForm : Form
                         }
                         else
                         {
-                            e.Graphics.DrawRectangle(new Pen(Color.Gray, 1f), 
+                            e.Graphics.DrawRectangle(Pens.Gray, 
                                 num + panel2.AutoScrollPosition.X, 
                                 num2 + panel2.AutoScrollPosition.Y, 
                                 num3, num3);
@@ -783,10 +783,10 @@ public partial class MainForm : Form
         if (flag)
         {
             e.Graphics.DrawRectangle(
-                new Pen(Color.Red, 1f), 
+                Pens.Red, 
                 rectangle.Left + 1, rectangle.Top + 1, rectangle.Width - 2, rectangle.Height - 2);
             e.Graphics.DrawRectangle(
-                new Pen(Color.White, 1f), 
+                Pens.White, 
                 rectangle.Left, rectangle.Top, rectangle.Width, rectangle.Height);
         }
     }		

@@ -436,6 +436,7 @@ namespace oblaria
             bool capChecker = false;
 
             int borderchecker = 0;
+            double summAllR1 = 0, summAllG1 = 0, summAllB1 = 0;
             // x in the outer loop, y in the inner one. Every pixel of the block is visited exactly
             // once.
             for (i1 = 0; i1 < W; i1++)
@@ -444,6 +445,7 @@ namespace oblaria
                 {
                     capChecker = true;
                     Color c = bm.GetPixel(i1, j1);
+                    summAllR1 = summAllR1 + c.R; summAllG1 = summAllG1 + c.G; summAllB1 = summAllB1 + c.B;
 
                     // The cut options are read from MainForm on each pixel. Changing them while
                     // the tree is being built mixes rules within one block.
@@ -479,8 +481,12 @@ namespace oblaria
             }
 
             // The cast truncates. A sum of 1000 over 3 pixels gives 333, not 333.33. If every
-            // pixel was cut the count is zero; the sums are doubles, so the division yields NaN
-            // instead of throwing.
+            // pixel was cut, the average is taken over all of them.
+            if (borderchecker == 0)
+            {
+                summR1 = summAllR1; summG1 = summAllG1; summB1 = summAllB1;
+                borderchecker = Math.Max(1, W * H);
+            }
             double averageR = (int)(summR1 / (borderchecker));
             double averageG = (int)(summG1 / (borderchecker));
             double averageB = (int)(summB1 / (borderchecker));
@@ -551,17 +557,17 @@ namespace oblaria
             if (var_X > 0.008856)
                 var_X = Math.Pow(var_X, _11);
             else
-                var_X = (7.787 * var_X) + (16 / 116);
+                var_X = (7.787 * var_X) + (16.0 / 116.0);
 
             if (var_Y > 0.008856)
                 var_Y = Math.Pow(var_Y, _11);
             else
-                var_Y = (7.787 * var_Y) + (16 / 116);
+                var_Y = (7.787 * var_Y) + (16.0 / 116.0);
 
             if (var_Z > 0.008856)
                 var_Z = Math.Pow(var_Z, _11);
             else
-                var_Z = (7.787 * var_Z) + (16 / 116);
+                var_Z = (7.787 * var_Z) + (16.0 / 116.0);
 
 
             // CIE Lab from the three roots. Grey 128 gives L = 116 * 0.600 - 16, about 53.6, and a
@@ -1050,15 +1056,15 @@ namespace oblaria
             if (var_X > 0.008856)
                 var_X = Math.Pow(var_X, _11);
             else
-                var_X = (7.787 * var_X) + (16 / 116);
+                var_X = (7.787 * var_X) + (16.0 / 116.0);
             if (var_Y > 0.008856)
                 var_Y = Math.Pow(var_Y, _11);
             else
-                var_Y = (7.787 * var_Y) + (16 / 116);
+                var_Y = (7.787 * var_Y) + (16.0 / 116.0);
             if (var_Z > 0.008856)
                 var_Z = Math.Pow(var_Z, _11);
             else
-                var_Z = (7.787 * var_Z) + (16 / 116);
+                var_Z = (7.787 * var_Z) + (16.0 / 116.0);
             double _CIE_L = (116 * var_Y) - 16;
             double _CIE_a = 500 * (var_X - var_Y);
             double __cie_b = 200 * (var_Y - var_Z);
@@ -1068,15 +1074,15 @@ namespace oblaria
             if (var_X1 > 0.008856)
                 var_X1 = Math.Pow(var_X1, _11);
             else
-                var_X1 = (7.787 * var_X1) + (16 / 116);
+                var_X1 = (7.787 * var_X1) + (16.0 / 116.0);
             if (var_Y1 > 0.008856)
                 var_Y1 = Math.Pow(var_Y1, _11);
             else
-                var_Y1 = (7.787 * var_Y1) + (16 / 116);
+                var_Y1 = (7.787 * var_Y1) + (16.0 / 116.0);
             if (var_Z1 > 0.008856)
                 var_Z1 = Math.Pow(var_Z1, _11);
             else
-                var_Z1 = (7.787 * var_Z1) + (16 / 116);
+                var_Z1 = (7.787 * var_Z1) + (16.0 / 116.0);
             double _CIE_L1 = (116 * var_Y1) - 16;
             double _CIE_a1 = 500 * (var_X1 - var_Y1);
             double __cie_b1 = 200 * (var_Y1 - var_Z1);
@@ -1086,15 +1092,15 @@ namespace oblaria
             if (var_X2 > 0.008856)
                 var_X2 = Math.Pow(var_X2, _11);
             else
-                var_X2 = (7.787 * var_X2) + (16 / 116);
+                var_X2 = (7.787 * var_X2) + (16.0 / 116.0);
             if (var_Y2 > 0.008856)
                 var_Y2 = Math.Pow(var_Y2, _11);
             else
-                var_Y2 = (7.787 * var_Y2) + (16 / 116);
+                var_Y2 = (7.787 * var_Y2) + (16.0 / 116.0);
             if (var_Z2 > 0.008856)
                 var_Z2 = Math.Pow(var_Z2, _11);
             else
-                var_Z2 = (7.787 * var_Z2) + (16 / 116);
+                var_Z2 = (7.787 * var_Z2) + (16.0 / 116.0);
             double _CIE_L2 = (116 * var_Y2) - 16;
             double _CIE_a2 = 500 * (var_X2 - var_Y2);
             double __cie_b2 = 200 * (var_Y2 - var_Z2);
@@ -1104,15 +1110,15 @@ namespace oblaria
             if (var_X3 > 0.008856)
                 var_X3 = Math.Pow(var_X3, _11);
             else
-                var_X3 = (7.787 * var_X3) + (16 / 116);
+                var_X3 = (7.787 * var_X3) + (16.0 / 116.0);
             if (var_Y3 > 0.008856)
                 var_Y3 = Math.Pow(var_Y3, _11);
             else
-                var_Y3 = (7.787 * var_Y3) + (16 / 116);
+                var_Y3 = (7.787 * var_Y3) + (16.0 / 116.0);
             if (var_Z3 > 0.008856)
                 var_Z3 = Math.Pow(var_Z3, _11);
             else
-                var_Z3 = (7.787 * var_Z3) + (16 / 116);
+                var_Z3 = (7.787 * var_Z3) + (16.0 / 116.0);
             double _CIE_L3 = (116 * var_Y3) - 16;
             double _CIE_a3 = 500 * (var_X3 - var_Y3);
             double __cie_b3 = 200 * (var_Y3 - var_Z3);
@@ -1218,6 +1224,20 @@ namespace oblaria
             double summG_child3x3_9 = 0;
             double summR_child3x3_9 = 0;
             int i1, j1;
+            // Sums and counts over every pixel of a region, for a region whose pixels are all cut.
+            double summAllR_child1 = 0, summAllG_child1 = 0, summAllB_child1 = 0; int countAll_child1 = 0;
+            double summAllR_child2 = 0, summAllG_child2 = 0, summAllB_child2 = 0; int countAll_child2 = 0;
+            double summAllR_child3 = 0, summAllG_child3 = 0, summAllB_child3 = 0; int countAll_child3 = 0;
+            double summAllR_child4 = 0, summAllG_child4 = 0, summAllB_child4 = 0; int countAll_child4 = 0;
+            double summAllR_child3x3_1 = 0, summAllG_child3x3_1 = 0, summAllB_child3x3_1 = 0; int countAll_child3x3_1 = 0;
+            double summAllR_child3x3_2 = 0, summAllG_child3x3_2 = 0, summAllB_child3x3_2 = 0; int countAll_child3x3_2 = 0;
+            double summAllR_child3x3_3 = 0, summAllG_child3x3_3 = 0, summAllB_child3x3_3 = 0; int countAll_child3x3_3 = 0;
+            double summAllR_child3x3_4 = 0, summAllG_child3x3_4 = 0, summAllB_child3x3_4 = 0; int countAll_child3x3_4 = 0;
+            double summAllR_child3x3_5 = 0, summAllG_child3x3_5 = 0, summAllB_child3x3_5 = 0; int countAll_child3x3_5 = 0;
+            double summAllR_child3x3_6 = 0, summAllG_child3x3_6 = 0, summAllB_child3x3_6 = 0; int countAll_child3x3_6 = 0;
+            double summAllR_child3x3_7 = 0, summAllG_child3x3_7 = 0, summAllB_child3x3_7 = 0; int countAll_child3x3_7 = 0;
+            double summAllR_child3x3_8 = 0, summAllG_child3x3_8 = 0, summAllB_child3x3_8 = 0; int countAll_child3x3_8 = 0;
+            double summAllR_child3x3_9 = 0, summAllG_child3x3_9 = 0, summAllB_child3x3_9 = 0; int countAll_child3x3_9 = 0;
 
             // The first two columns each take floor(W / 3) and the last takes the rest. W = 10
             // gives 3, 3 and 4. W = 2 gives 0, 0 and 2, so the first two columns are empty.
@@ -1274,6 +1294,11 @@ namespace oblaria
             c4.src_global_x = c4.src_x + src_global_x;
             c4.src_global_y = c4.src_y + src_global_y;
 
+            // The 1x1 placeholders the children were made with are released first.
+            c1.bmpCurrentBlockSRC.Dispose();
+            c2.bmpCurrentBlockSRC.Dispose();
+            c3.bmpCurrentBlockSRC.Dispose();
+            c4.bmpCurrentBlockSRC.Dispose();
             c1.bmpCurrentBlockSRC = GetCurrentBitmap(c1.src_x, c1.src_y, c1.src_w, c1.src_h);
             c2.bmpCurrentBlockSRC = GetCurrentBitmap(c2.src_x, c2.src_y, c2.src_w, c2.src_h);
             c3.bmpCurrentBlockSRC = GetCurrentBitmap(c3.src_x, c3.src_y, c3.src_w, c3.src_h);
@@ -1364,6 +1389,7 @@ namespace oblaria
                 {
                     capChecker = true;
                     Color c = bm.GetPixel(i1, j1);
+                    summAllR_child1 += c.R; summAllG_child1 += c.G; summAllB_child1 += c.B; countAll_child1++;
                     if (MainForm.Instance.isCutWhites)
                     {
                         if (c.R >= intMaxWhite & c.G >= intMaxWhite & c.B >= intMaxWhite)
@@ -1394,6 +1420,7 @@ namespace oblaria
                 {
                     capChecker = true;
                     Color c = bm.GetPixel(i1, j1);
+                    summAllR_child2 += c.R; summAllG_child2 += c.G; summAllB_child2 += c.B; countAll_child2++;
                     if (MainForm.Instance.isCutWhites)
                     {
                         if (c.R >= intMaxWhite & c.G >= intMaxWhite & c.B >= intMaxWhite)
@@ -1423,6 +1450,7 @@ namespace oblaria
                 {
                     capChecker = true;
                     Color c = bm.GetPixel(i1, j1);
+                    summAllR_child3 += c.R; summAllG_child3 += c.G; summAllB_child3 += c.B; countAll_child3++;
                     if (MainForm.Instance.isCutWhites)
                     {
                         if (c.R >= intMaxWhite & c.G >= intMaxWhite & c.B >= intMaxWhite)
@@ -1452,6 +1480,7 @@ namespace oblaria
                 {
                     capChecker = true;
                     Color c = bm.GetPixel(i1, j1);
+                    summAllR_child4 += c.R; summAllG_child4 += c.G; summAllB_child4 += c.B; countAll_child4++;
                     if (MainForm.Instance.isCutWhites)
                     {
                         if (c.R >= intMaxWhite & c.G >= intMaxWhite & c.B >= intMaxWhite)
@@ -1486,6 +1515,7 @@ namespace oblaria
                 {
                     capChecker = true;
                     Color c = bm.GetPixel(i1, j1);
+                    summAllR_child3x3_1 += c.R; summAllG_child3x3_1 += c.G; summAllB_child3x3_1 += c.B; countAll_child3x3_1++;
                     if (MainForm.Instance.isCutWhites)
                     {
                         if (c.R >= intMaxWhite & c.G >= intMaxWhite & c.B >= intMaxWhite)
@@ -1517,6 +1547,7 @@ namespace oblaria
                 {
                     capChecker = true;
                     Color c = bm.GetPixel(i1, j1);
+                    summAllR_child3x3_2 += c.R; summAllG_child3x3_2 += c.G; summAllB_child3x3_2 += c.B; countAll_child3x3_2++;
                     if (MainForm.Instance.isCutWhites)
                     {
                         if (c.R >= intMaxWhite & c.G >= intMaxWhite & c.B >= intMaxWhite)
@@ -1548,6 +1579,7 @@ namespace oblaria
                 {
                     capChecker = true;
                     Color c = bm.GetPixel(i1, j1);
+                    summAllR_child3x3_3 += c.R; summAllG_child3x3_3 += c.G; summAllB_child3x3_3 += c.B; countAll_child3x3_3++;
                     if (MainForm.Instance.isCutWhites)
                     {
                         if (c.R >= intMaxWhite & c.G >= intMaxWhite & c.B >= intMaxWhite)
@@ -1578,6 +1610,7 @@ namespace oblaria
                 {
                     capChecker = true;
                     Color c = bm.GetPixel(i1, j1);
+                    summAllR_child3x3_4 += c.R; summAllG_child3x3_4 += c.G; summAllB_child3x3_4 += c.B; countAll_child3x3_4++;
                     if (MainForm.Instance.isCutWhites)
                     {
                         if (c.R >= intMaxWhite & c.G >= intMaxWhite & c.B >= intMaxWhite)
@@ -1608,6 +1641,7 @@ namespace oblaria
                 {
                     capChecker = true;
                     Color c = bm.GetPixel(i1, j1);
+                    summAllR_child3x3_5 += c.R; summAllG_child3x3_5 += c.G; summAllB_child3x3_5 += c.B; countAll_child3x3_5++;
                     if (MainForm.Instance.isCutWhites)
                     {
                         if (c.R >= intMaxWhite & c.G >= intMaxWhite & c.B >= intMaxWhite)
@@ -1639,6 +1673,7 @@ namespace oblaria
                 {
                     capChecker = true;
                     Color c = bm.GetPixel(i1, j1);
+                    summAllR_child3x3_6 += c.R; summAllG_child3x3_6 += c.G; summAllB_child3x3_6 += c.B; countAll_child3x3_6++;
                     if (MainForm.Instance.isCutWhites)
                     {
                         if (c.R >= intMaxWhite & c.G >= intMaxWhite & c.B >= intMaxWhite)
@@ -1670,6 +1705,7 @@ namespace oblaria
                 {
                     capChecker = true;
                     Color c = bm.GetPixel(i1, j1);
+                    summAllR_child3x3_7 += c.R; summAllG_child3x3_7 += c.G; summAllB_child3x3_7 += c.B; countAll_child3x3_7++;
                     if (MainForm.Instance.isCutWhites)
                     {
                         if (c.R >= intMaxWhite & c.G >= intMaxWhite & c.B >= intMaxWhite)
@@ -1699,6 +1735,7 @@ namespace oblaria
                 {
                     capChecker = true;
                     Color c = bm.GetPixel(i1, j1);
+                    summAllR_child3x3_8 += c.R; summAllG_child3x3_8 += c.G; summAllB_child3x3_8 += c.B; countAll_child3x3_8++;
                     if (MainForm.Instance.isCutWhites)
                     {
                         if (c.R >= intMaxWhite & c.G >= intMaxWhite & c.B >= intMaxWhite)
@@ -1729,6 +1766,7 @@ namespace oblaria
                 {
                     capChecker = true;
                     Color c = bm.GetPixel(i1, j1);
+                    summAllR_child3x3_9 += c.R; summAllG_child3x3_9 += c.G; summAllB_child3x3_9 += c.B; countAll_child3x3_9++;
                     if (MainForm.Instance.isCutWhites)
                     {
                         if (c.R >= intMaxWhite & c.G >= intMaxWhite & c.B >= intMaxWhite)
@@ -1756,6 +1794,21 @@ namespace oblaria
 
 
 
+            // A region whose pixels were all cut is averaged over all of them; one with no pixels
+            // at all counts as 0.
+            if (borderchecker_child1 == 0) { summR_child1 = summAllR_child1; summG_child1 = summAllG_child1; summB_child1 = summAllB_child1; borderchecker_child1 = Math.Max(1, countAll_child1); }
+            if (borderchecker_child2 == 0) { summR_child2 = summAllR_child2; summG_child2 = summAllG_child2; summB_child2 = summAllB_child2; borderchecker_child2 = Math.Max(1, countAll_child2); }
+            if (borderchecker_child3 == 0) { summR_child3 = summAllR_child3; summG_child3 = summAllG_child3; summB_child3 = summAllB_child3; borderchecker_child3 = Math.Max(1, countAll_child3); }
+            if (borderchecker_child4 == 0) { summR_child4 = summAllR_child4; summG_child4 = summAllG_child4; summB_child4 = summAllB_child4; borderchecker_child4 = Math.Max(1, countAll_child4); }
+            if (borderchecker_child3x3_1 == 0) { summR_child3x3_1 = summAllR_child3x3_1; summG_child3x3_1 = summAllG_child3x3_1; summB_child3x3_1 = summAllB_child3x3_1; borderchecker_child3x3_1 = Math.Max(1, countAll_child3x3_1); }
+            if (borderchecker_child3x3_2 == 0) { summR_child3x3_2 = summAllR_child3x3_2; summG_child3x3_2 = summAllG_child3x3_2; summB_child3x3_2 = summAllB_child3x3_2; borderchecker_child3x3_2 = Math.Max(1, countAll_child3x3_2); }
+            if (borderchecker_child3x3_3 == 0) { summR_child3x3_3 = summAllR_child3x3_3; summG_child3x3_3 = summAllG_child3x3_3; summB_child3x3_3 = summAllB_child3x3_3; borderchecker_child3x3_3 = Math.Max(1, countAll_child3x3_3); }
+            if (borderchecker_child3x3_4 == 0) { summR_child3x3_4 = summAllR_child3x3_4; summG_child3x3_4 = summAllG_child3x3_4; summB_child3x3_4 = summAllB_child3x3_4; borderchecker_child3x3_4 = Math.Max(1, countAll_child3x3_4); }
+            if (borderchecker_child3x3_5 == 0) { summR_child3x3_5 = summAllR_child3x3_5; summG_child3x3_5 = summAllG_child3x3_5; summB_child3x3_5 = summAllB_child3x3_5; borderchecker_child3x3_5 = Math.Max(1, countAll_child3x3_5); }
+            if (borderchecker_child3x3_6 == 0) { summR_child3x3_6 = summAllR_child3x3_6; summG_child3x3_6 = summAllG_child3x3_6; summB_child3x3_6 = summAllB_child3x3_6; borderchecker_child3x3_6 = Math.Max(1, countAll_child3x3_6); }
+            if (borderchecker_child3x3_7 == 0) { summR_child3x3_7 = summAllR_child3x3_7; summG_child3x3_7 = summAllG_child3x3_7; summB_child3x3_7 = summAllB_child3x3_7; borderchecker_child3x3_7 = Math.Max(1, countAll_child3x3_7); }
+            if (borderchecker_child3x3_8 == 0) { summR_child3x3_8 = summAllR_child3x3_8; summG_child3x3_8 = summAllG_child3x3_8; summB_child3x3_8 = summAllB_child3x3_8; borderchecker_child3x3_8 = Math.Max(1, countAll_child3x3_8); }
+            if (borderchecker_child3x3_9 == 0) { summR_child3x3_9 = summAllR_child3x3_9; summG_child3x3_9 = summAllG_child3x3_9; summB_child3x3_9 = summAllB_child3x3_9; borderchecker_child3x3_9 = Math.Max(1, countAll_child3x3_9); }
             averageR_child1 = (int)(summR_child1 / borderchecker_child1);
             averageG_child1 = (int)(summG_child1 / borderchecker_child1);
             averageB_child1 = (int)(summB_child1 / borderchecker_child1);
@@ -2028,15 +2081,15 @@ namespace oblaria
             if (var_X > 0.008856)
                 var_X = Math.Pow(var_X, _11);
             else
-                var_X = (7.787 * var_X) + (16 / 116);
+                var_X = (7.787 * var_X) + (16.0 / 116.0);
             if (var_Y > 0.008856)
                 var_Y = Math.Pow(var_Y, _11);
             else
-                var_Y = (7.787 * var_Y) + (16 / 116);
+                var_Y = (7.787 * var_Y) + (16.0 / 116.0);
             if (var_Z > 0.008856)
                 var_Z = Math.Pow(var_Z, _11);
             else
-                var_Z = (7.787 * var_Z) + (16 / 116);
+                var_Z = (7.787 * var_Z) + (16.0 / 116.0);
             double _CIE_L = (116 * var_Y) - 16;
             double _CIE_a = 500 * (var_X - var_Y);
             double __cie_b = 200 * (var_Y - var_Z);
@@ -2047,15 +2100,15 @@ namespace oblaria
             if (var_X1 > 0.008856)
                 var_X1 = Math.Pow(var_X1, _11);
             else
-                var_X1 = (7.787 * var_X1) + (16 / 116);
+                var_X1 = (7.787 * var_X1) + (16.0 / 116.0);
             if (var_Y1 > 0.008856)
                 var_Y1 = Math.Pow(var_Y1, _11);
             else
-                var_Y1 = (7.787 * var_Y1) + (16 / 116);
+                var_Y1 = (7.787 * var_Y1) + (16.0 / 116.0);
             if (var_Z1 > 0.008856)
                 var_Z1 = Math.Pow(var_Z1, _11);
             else
-                var_Z1 = (7.787 * var_Z1) + (16 / 116);
+                var_Z1 = (7.787 * var_Z1) + (16.0 / 116.0);
             double _CIE_L1 = (116 * var_Y1) - 16;
             double _CIE_a1 = 500 * (var_X1 - var_Y1);
             double __cie_b1 = 200 * (var_Y1 - var_Z1);
@@ -2066,15 +2119,15 @@ namespace oblaria
             if (var_X2 > 0.008856)
                 var_X2 = Math.Pow(var_X2, _11);
             else
-                var_X2 = (7.787 * var_X2) + (16 / 116);
+                var_X2 = (7.787 * var_X2) + (16.0 / 116.0);
             if (var_Y2 > 0.008856)
                 var_Y2 = Math.Pow(var_Y2, _11);
             else
-                var_Y2 = (7.787 * var_Y2) + (16 / 116);
+                var_Y2 = (7.787 * var_Y2) + (16.0 / 116.0);
             if (var_Z2 > 0.008856)
                 var_Z2 = Math.Pow(var_Z2, _11);
             else
-                var_Z2 = (7.787 * var_Z2) + (16 / 116);
+                var_Z2 = (7.787 * var_Z2) + (16.0 / 116.0);
             double _CIE_L2 = (116 * var_Y2) - 16;
             double _CIE_a2 = 500 * (var_X2 - var_Y2);
             double __cie_b2 = 200 * (var_Y2 - var_Z2);
@@ -2085,15 +2138,15 @@ namespace oblaria
             if (var_X3 > 0.008856)
                 var_X3 = Math.Pow(var_X3, _11);
             else
-                var_X3 = (7.787 * var_X3) + (16 / 116);
+                var_X3 = (7.787 * var_X3) + (16.0 / 116.0);
             if (var_Y3 > 0.008856)
                 var_Y3 = Math.Pow(var_Y3, _11);
             else
-                var_Y3 = (7.787 * var_Y3) + (16 / 116);
+                var_Y3 = (7.787 * var_Y3) + (16.0 / 116.0);
             if (var_Z3 > 0.008856)
                 var_Z3 = Math.Pow(var_Z3, _11);
             else
-                var_Z3 = (7.787 * var_Z3) + (16 / 116);
+                var_Z3 = (7.787 * var_Z3) + (16.0 / 116.0);
             double _CIE_L3 = (116 * var_Y3) - 16;
             double _CIE_a3 = 500 * (var_X3 - var_Y3);
             double __cie_b3 = 200 * (var_Y3 - var_Z3);
@@ -2204,7 +2257,7 @@ namespace oblaria
             }
             else
             {
-                var_X = (7.787 * var_X) + (16 / 116);
+                var_X = (7.787 * var_X) + (16.0 / 116.0);
             }
             
             if (var_Y > 0.008856)
@@ -2213,7 +2266,7 @@ namespace oblaria
             }    
             else
             {
-                var_Y = (7.787 * var_Y) + (16 / 116);
+                var_Y = (7.787 * var_Y) + (16.0 / 116.0);
             }
 
             if (var_Z > 0.008856)
@@ -2222,7 +2275,7 @@ namespace oblaria
             }
             else
             {
-                var_Z = (7.787 * var_Z) + (16 / 116);
+                var_Z = (7.787 * var_Z) + (16.0 / 116.0);
             }
 
             double _CIE_L = (116 * var_Y) - 16;

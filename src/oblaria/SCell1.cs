@@ -297,6 +297,7 @@ namespace oblaria
 		int w1 = sourceBitmap.Width;int h1 = sourceBitmap.Height;
 		bool boolFlowOrNot = false;
 		int numOfPixels = 0;
+		double all_color_R=0.0, all_color_G=0.0, all_color_B=0.0;
 
 		int int_average_color_r;
 		int int_average_color_g;
@@ -308,6 +309,7 @@ namespace oblaria
 			{
 				boolFlowOrNot = true;
 				Color cl = (sourceBitmap.GetPixel(i,j)); 
+				all_color_R+=cl.R; all_color_G+=cl.G; all_color_B+=cl.B;
 				if(MainForm.Instance.isCutWhites==true)
 				{
 					if((cl.R>=intMaxWhite)&(cl.G>=intMaxWhite)&(cl.B>=intMaxWhite))
@@ -333,8 +335,9 @@ namespace oblaria
 			}	
 		}
 				
-		// The average is meaningful only if at least one pixel passed the cuts; with numOfPixels
-		// at 0 the division is 0/0. The cast truncates: a red sum of 767 over 3 pixels gives 255.
+		// The average is over the pixels that passed the cuts; when every pixel was cut, it is over
+		// all of them. The cast truncates: a red sum of 767 over 3 pixels gives 255.
+		if(numOfPixels==0) {average_color_R=all_color_R; average_color_G=all_color_G; average_color_B=all_color_B; numOfPixels=Math.Max(1,w*h);}
 		int_average_color_r = (int)(average_color_R/numOfPixels);
 		int_average_color_g = (int)(average_color_G/numOfPixels);
 		int_average_color_b = (int)(average_color_B/numOfPixels);
@@ -397,15 +400,15 @@ namespace oblaria
 				if (var_X > 0.008856)
 					var_X = Math.Pow(var_X, third);
 				else
-					var_X = (7.787 * var_X) + (0);
+					var_X = (7.787 * var_X) + (16.0 / 116.0);
 				if (var_Y > 0.008856)
 					var_Y = Math.Pow(var_Y, third);
 				else
-					var_Y = (7.787 * var_Y) + (0);
+					var_Y = (7.787 * var_Y) + (16.0 / 116.0);
 				if (var_Z > 0.008856)
 					var_Z = Math.Pow(var_Z, third);
 				else
-					var_Z = (7.787 * var_Z) + (0);
+					var_Z = (7.787 * var_Z) + (16.0 / 116.0);
 
 				double CIEL = (116.0 * var_Y - 16);
 				double CIEa = (500.0 * (var_X - var_Y));
@@ -800,6 +803,11 @@ namespace oblaria
 			// Child bitmaps have to be cut here, before this block's bitmap is disposed at the end
 			// of the method. A side of 1 pixel makes a half 0 wide, which Bitmap does not accept,
 			// so blocks need to be at least 2×2.
+			// The 1x1 placeholders the children were made with are released first.
+			c1.bmpCurrentBlockSRC1.Dispose();
+			c2.bmpCurrentBlockSRC1.Dispose();
+			c3.bmpCurrentBlockSRC1.Dispose();
+			c4.bmpCurrentBlockSRC1.Dispose();
 			c1.bmpCurrentBlockSRC1 = this.GetCurrentBitmap(c1.src_x,c1.src_y,c1.src_w,c1.src_h);
 			c2.bmpCurrentBlockSRC1 = this.GetCurrentBitmap(c2.src_x,c2.src_y,c2.src_w,c2.src_h);
 			c3.bmpCurrentBlockSRC1 = this.GetCurrentBitmap(c3.src_x,c3.src_y,c3.src_w,c3.src_h);
@@ -860,6 +868,7 @@ namespace oblaria
 			}
 
 			double[,] summColor = new double[13,3];
+			double[,] summAllColor = new double[13,3];
 			int[] numOfPixels = new int[13];
 			bool boolFlowOrNot = false;
 
@@ -874,6 +883,7 @@ namespace oblaria
 					{
 						boolFlowOrNot = true;
 						Color cl = bitmap.GetPixel(i,j);
+						summAllColor[k,0]+=cl.R; summAllColor[k,1]+=cl.G; summAllColor[k,2]+=cl.B;
 
 						if(MainForm.Instance.isCutWhites==true)
 						{
@@ -903,6 +913,9 @@ namespace oblaria
 			int[,] aver = new int[13,3];
 			for(int k=0;k<13;k++)
 			{
+				// A region whose pixels were all cut is averaged over all of them, and one with no
+				// pixels at all counts as 0.
+				if(numOfPixels[k]==0) {summColor[k,0]=summAllColor[k,0]; summColor[k,1]=summAllColor[k,1]; summColor[k,2]=summAllColor[k,2]; numOfPixels[k]=Math.Max(1,regionW[k]*regionH[k]);}
 				aver[k,0] = (int)(summColor[k,0]/numOfPixels[k]);
 				aver[k,1] = (int)(summColor[k,1]/numOfPixels[k]);
 				aver[k,2] = (int)(summColor[k,2]/numOfPixels[k]);
@@ -1044,15 +1057,15 @@ namespace oblaria
 				if (var_X > 0.008856)
 					var_X = Math.Pow(var_X, third);
 				else
-					var_X = (7.787 * var_X) + (0);
+					var_X = (7.787 * var_X) + (16.0 / 116.0);
 				if (var_Y > 0.008856)
 					var_Y = Math.Pow(var_Y, third);
 				else
-					var_Y = (7.787 * var_Y) + (0);
+					var_Y = (7.787 * var_Y) + (16.0 / 116.0);
 				if (var_Z > 0.008856)
 					var_Z = Math.Pow(var_Z, third);
 				else
-					var_Z = (7.787 * var_Z) + (0);
+					var_Z = (7.787 * var_Z) + (16.0 / 116.0);
 
 				double CIEL = (116.0 * var_Y - 16);
 				double CIEa = (500.0 * (var_X - var_Y));

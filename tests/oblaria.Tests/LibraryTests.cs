@@ -26,6 +26,13 @@ namespace oblaria.Tests
             }
         }
 
+        private static FolderNode Folder(MainForm main, string path)
+        {
+            FolderNode node = new FolderNode(path, new DirectoryInfo(path).Name, FolderNodeTypes.FOLDERNODE);
+            main.dm_local.AddNewGroupFolderNode(ref node, 11);
+            return node;
+        }
+
         private static List<FolderNode> Folders(MainForm main)
         {
             return OnUi(() => Get<CheckedListBox>(main, "checkedListBox1").Items.Cast<FolderNode>().ToList());
@@ -55,6 +62,24 @@ namespace oblaria.Tests
             Assert.Equal(new[] { 6, 0 }, Folders(main).Select(f => f.NumberOfImages).ToArray());
             Assert.Equal(6L, Count(main, "Originals"));
             Assert.Equal(48L, Count(main, "CARCI"));
+
+            // A folder added while the workers hold files of another puts none of those back on
+            // the stack, so no file is imported twice.
+            string more = WriteLibrary("more", 30, 12);
+            string empty = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "oblaria-tests", "empty")).FullName;
+            OnUi(() => main.AddFolderWithImagesToDatabase(Folder(main, more), more));
+            int[] held = null;
+            PumpUntil(() =>
+            {
+                int[] queued = main.dm_local.GetQueueElementsArrayList().Cast<QueueElement>().Select(e => e.IdQueue).ToArray();
+                held = queued.Except(main.stackForNewAddedFiles.ToArray().Cast<QueueElement>().Select(e => e.IdQueue)).ToArray();
+                if (held.Length > 0) main.AddFolderWithImagesToDatabase(Folder(main, empty), empty);
+                return held.Length > 0;
+            });
+            Assert.DoesNotContain(main.stackForNewAddedFiles.ToArray().Cast<QueueElement>(), e => held.Contains(e.IdQueue));
+            WaitForImport(main);
+            Assert.Equal(36L, Count(main, "Originals"));
+            Assert.Equal(288L, Count(main, "CARCI"));
             Stop();
         }
 
@@ -126,7 +151,8 @@ namespace oblaria.Tests
         public void Remove_deletes_the_selected_folder_and_refresh_rereads_the_list()
         {
             MainForm main = Start(true);
-            AddFolder(main, WriteLibrary("remove", 2, 5));
+            string library = WriteLibrary("remove", 2, 5);
+            AddFolder(main, library);
             FolderNode other = OnUi(() =>
             {
                 FolderNode node = new FolderNode("/elsewhere", "elsewhere", FolderNodeTypes.FOLDERNODE);
@@ -137,8 +163,19 @@ namespace oblaria.Tests
             OnUi(() => Call(main, "button12_Click", main, System.EventArgs.Empty));
             Assert.Equal(2, Folders(main).Count);
 
+            // With the import paused, the files queued for the other folder keep their order.
+            string queued = WriteLibrary("queued", 4, 13);
+            FolderNode removed = Folders(main)[0];
+            OnUi(() =>
+            {
+                Get<CheckBox>(main, "checkBox2").Checked = true;
+                main.AddFolderWithImagesToDatabase(other, queued);
+                main.AddFolderWithImagesToDatabase(removed, library);
+            });
+            int[] kept = main.stackForNewAddedFiles.ToArray().Cast<QueueElement>().Where(e => e.IdFolders == other.IdFolders).Select(e => e.IdQueue).ToArray();
             OnUi(() => Get<CheckedListBox>(main, "checkedListBox1").SelectedIndex = 0);
             OpenAndAnswer(() => Call(main, "button2_Click", main, System.EventArgs.Empty), "MessageBoxForm", null, DialogResult.Yes);
+            Assert.Equal(kept, main.stackForNewAddedFiles.ToArray().Cast<QueueElement>().Select(e => e.IdQueue).ToArray());
             Assert.Equal(new[] { other.IdFolders }, Folders(main).Select(f => f.IdFolders).ToArray());
             Assert.Equal(0L, Count(main, "Originals"));
             Assert.Equal(0L, Count(main, "CARCI"));
@@ -269,6 +306,12 @@ namespace oblaria.Tests
                 CARCIElement read = new CARCIElement { LabData = variant.LabData };
                 read.ParseLabData(0);
                 Assert.Equal(variant.B9, read.B9);
+            }
+            using (Bitmap black = new Bitmap(450, 450))
+            {
+                using (Graphics g = Graphics.FromImage(black)) g.Clear(Color.Black);
+                CARCIElement dark = OnUi(() => new CARCIElement(black, element, "m"));
+                Assert.Equal(new short[] { 0, 0, 0 }, new[] { dark.L5, dark.A5, dark.B5 });
             }
             Stop();
         }

@@ -31,13 +31,13 @@ namespace oblaria.Tests
             });
             string notPicture = Path.Combine(Path.GetTempPath(), "oblaria-tests", "not.jpg");
             File.WriteAllText(notPicture, "no picture");
-            OnUi(() => main.LoadMasterImage(notPicture));
+            OpenAndAnswer(() => main.LoadMasterImage(notPicture), "MessageBoxForm", null, DialogResult.OK);
             OnUi(() =>
             {
                 Assert.Equal(master, Get<Label>(main, "label1").Text);
                 Assert.Contains(master, main.Text);
+                Assert.Equal(master, main.strImageName);
             });
-            OnUi(() => main.LoadMasterImage(master));
             Stop();
             main = Start(false);
             PumpUntil(() => Get<Label>(main, "label1").Text == master, 30);

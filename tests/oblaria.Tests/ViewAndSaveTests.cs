@@ -92,6 +92,7 @@ namespace oblaria.Tests
             int navigator = 4 * 2;
             Click("panel2_MouseDown", Get<Panel>(main, "panel2"), fx * navigator + 1, first.intYOfLevel * navigator + 1);
             Assert.Equal(first.id, Get<int>(main, "numberOfSelectedImage1"));
+            Assert.Equal(main.imgForPreview_Navigator.Width * main.size_by, main.imgForPreview_Navigator.Height * main.size_ax);
 
             Panel panel3 = Get<Panel>(main, "panel3");
             int width = OnUi(() => panel3.Width) - evlalin.PlatformInvokeUSER32.GetSystemMetrics(2) - 6;
@@ -103,6 +104,13 @@ namespace oblaria.Tests
             Click("panel3_MouseDown", panel3, 3 + (other % columns) * (itemSize + 3) + itemSize / 2, 3 + (other / columns) * (itemSize + 3) + itemSize / 2);
             Assert.Equal(first.array[other], first.newid);
             Assert.NotEqual(before, BlockCentre(first));
+
+            // With a last row only partly filled, the candidates still scroll down to it.
+            int count = first.array.Length;
+            int wanted = Enumerable.Range(2, count).First(c => count % c != 0);
+            Set(main, "int_sizeOfPreviews", width / wanted - 3);
+            OnUi(() => panel3.Refresh());
+            Assert.Equal((count / wanted + 1) * ((width - wanted * 3) / wanted + 3), OnUi(() => panel3.AutoScrollMinSize.Height));
 
             OnUi(() => Call(main, "SrcViewZoomOut_Click", main, EventArgs.Empty));
             Assert.Equal(2, Get<int>(main, "SourceZoomFactor"));
