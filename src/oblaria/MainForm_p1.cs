@@ -702,8 +702,9 @@ public partial class MainForm : Form
         sizeOfManColage = new Size(size_ax * num6, size_by * num6);
         panel2.AutoScrollMargin = sizeOfManColage;
         panel2.AutoScrollMinSize = sizeOfManColage;
+        using (SolidBrush whiteBrush = new SolidBrush(Color.FromArgb(255, 255, 255)))
         e.Graphics.FillRectangle(
-            Brushes.White, 0, 0, size_ax * num6, size_by * num6);
+            whiteBrush, 0, 0, size_ax * num6, size_by * num6);
         e.Graphics.DrawImage(imgForPreview_Navigator, 
             panel2.AutoScrollPosition.X, panel2.AutoScrollPosition.Y, 
                 size_ax * num6, size_by * num6);
@@ -751,8 +752,9 @@ public partial class MainForm : Form
                                 }
                                 else
                                 {
+                                    using (Pen grayPen = new Pen(Color.Gray, 1f))
                                     e.Graphics.DrawRectangle(
-                                        Pens.Gray, 
+                                        grayPen, 
                                         num7 + panel2.AutoScrollPosition.X, 
                                         num8 + panel2.AutoScrollPosition.Y, 
                                         num9, num9);
@@ -770,7 +772,8 @@ public partial class MainForm : Form
                         }
                         else
                         {
-                            e.Graphics.DrawRectangle(Pens.Gray, 
+                            using (Pen grayPen = new Pen(Color.Gray, 1f))
+                            e.Graphics.DrawRectangle(grayPen, 
                                 num + panel2.AutoScrollPosition.X, 
                                 num2 + panel2.AutoScrollPosition.Y, 
                                 num3, num3);
@@ -782,11 +785,13 @@ public partial class MainForm : Form
         // A red line inside a white line, drawn last so that no gray outline paints over it.
         if (flag)
         {
+            using (Pen redPen = new Pen(Color.Red, 1f))
             e.Graphics.DrawRectangle(
-                Pens.Red, 
+                redPen, 
                 rectangle.Left + 1, rectangle.Top + 1, rectangle.Width - 2, rectangle.Height - 2);
+            using (Pen whitePen = new Pen(Color.White, 1f))
             e.Graphics.DrawRectangle(
-                Pens.White, 
+                whitePen, 
                 rectangle.Left, rectangle.Top, rectangle.Width, rectangle.Height);
         }
     }		
