@@ -809,16 +809,9 @@ namespace oblaria
                 }
                 if (templIntBackColorR)
                 {
-                    this.stackForNewAddedFiles.Clear();
-                    bool flagq = true;
-                    // Blocks the UI thread, polling every 100 ms, until the cleared queue is empty
-                    // and all eight add-file workers have stopped. The reset below starts only
-                    // after that.
-                    while (flagq)
-                    {
-                        Thread.Sleep(100);
-                        if (this.stackForNewAddedFiles.Count == 0 && !boolNewAddedFilesFactoryRunning_1 && !boolNewAddedFilesFactoryRunning_2 && !boolNewAddedFilesFactoryRunning_3 && !boolNewAddedFilesFactoryRunning_4 && !boolNewAddedFilesFactoryRunning_5 && !boolNewAddedFilesFactoryRunning_6 && !boolNewAddedFilesFactoryRunning_7 && !boolNewAddedFilesFactoryRunning_8) { flagq = false; }
-                    }
+                    // Blocks the UI thread until the cleared queue is empty and all eight add-file
+                    // workers have stopped. The reset below starts only after that.
+                    ClearingOfStack();
                     testConfigurationFolders();
                     this.dm_local = new DataModel_Local1();
 
