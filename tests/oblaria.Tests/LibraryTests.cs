@@ -26,13 +26,6 @@ namespace oblaria.Tests
             }
         }
 
-        private static FolderNode Folder(MainForm main, string path)
-        {
-            FolderNode node = new FolderNode(path, new DirectoryInfo(path).Name, FolderNodeTypes.FOLDERNODE);
-            main.dm_local.AddNewGroupFolderNode(ref node, 11);
-            return node;
-        }
-
         private static List<FolderNode> Folders(MainForm main)
         {
             return OnUi(() => Get<CheckedListBox>(main, "checkedListBox1").Items.Cast<FolderNode>().ToList());
@@ -153,12 +146,7 @@ namespace oblaria.Tests
             MainForm main = Start(true);
             string library = WriteLibrary("remove", 2, 5);
             AddFolder(main, library);
-            FolderNode other = OnUi(() =>
-            {
-                FolderNode node = new FolderNode("/elsewhere", "elsewhere", FolderNodeTypes.FOLDERNODE);
-                main.dm_local.AddNewGroupFolderNode(ref node, 11);
-                return node;
-            });
+            FolderNode other = OnUi(() => Folder(main, "/elsewhere"));
             Assert.Single(Folders(main));
             OnUi(() => Call(main, "button12_Click", main, System.EventArgs.Empty));
             Assert.Equal(2, Folders(main).Count);
@@ -191,9 +179,7 @@ namespace oblaria.Tests
             {
                 Get<CheckBox>(main, "checkBox1").Checked = false;
                 Get<CheckBox>(main, "checkBox2").Checked = true;
-                FolderNode node = new FolderNode(library, "pause", FolderNodeTypes.FOLDERNODE);
-                main.dm_local.AddNewGroupFolderNode(ref node, 11);
-                main.AddFolderWithImagesToDatabase(node, library);
+                main.AddFolderWithImagesToDatabase(Folder(main, library), library);
             });
             for (int i = 0; i < 10; i++)
             {
@@ -210,12 +196,7 @@ namespace oblaria.Tests
 
             main = Start(true);
             OnUi(() => Get<CheckBox>(main, "checkBox2").Checked = true);
-            OnUi(() =>
-            {
-                FolderNode node = new FolderNode(library, "pause", FolderNodeTypes.FOLDERNODE);
-                main.dm_local.AddNewGroupFolderNode(ref node, 11);
-                main.AddFolderWithImagesToDatabase(node, library);
-            });
+            OnUi(() => main.AddFolderWithImagesToDatabase(Folder(main, library), library));
             System.Threading.Thread.Sleep(300);
             Assert.Equal(5, main.stackForNewAddedFiles.Count);
             OnUi(() => Get<CheckBox>(main, "checkBox2").Checked = false);

@@ -233,6 +233,16 @@ namespace oblaria.Tests
         }
 
         /// <summary>
+        /// The folder's node, stored in the database as the program stores a chosen folder.
+        /// </summary>
+        public static FolderNode Folder(MainForm main, string folder)
+        {
+            FolderNode node = new FolderNode(folder, new DirectoryInfo(folder).Name, FolderNodeTypes.FOLDERNODE);
+            main.dm_local.AddNewGroupFolderNode(ref node, 11);
+            return node;
+        }
+
+        /// <summary>
         /// Adds the folder as the program does once its folder dialog has answered, and waits
         /// until the import is done.
         /// </summary>
@@ -240,9 +250,7 @@ namespace oblaria.Tests
         {
             FolderNode node = OnUi(() =>
             {
-                FolderNode btFolder = new FolderNode(folder, new DirectoryInfo(folder).Name, FolderNodeTypes.FOLDERNODE);
-                btFolder.IdUpperFolders = 11;
-                main.dm_local.AddNewGroupFolderNode(ref btFolder, 11);
+                FolderNode btFolder = Folder(main, folder);
                 main.AddFolderWithImagesToDatabase(btFolder, folder);
                 main.FillListOfFolders();
                 return btFolder;
