@@ -467,10 +467,10 @@ namespace oblaria
         public bool boolIsOverlayParametersChanged = false;
         #endregion Потоки 777
 
-        #region 796. Обработка закрытия. Для обработки закрытия
+        #region Обработка закрытия. Для обработки закрытия
         private System.Threading.Thread thread_Draw;
         public bool bool_istthread_Drawworking = false;
-        #endregion 796. Обработка закрытия. Для обработки закрытия
+        #endregion Обработка закрытия. Для обработки закрытия
 
         public int counter_of_clearmemory = 0;
 
@@ -537,7 +537,7 @@ namespace oblaria
         public extern static int GetSystemMetrics(DeviceMode deviceMode);
 
                 
-	    #region 354.  consructor and checkr
+	    #region delegates that update controls
 		// репорт с прогрессбаром
         public delegate void SetUlRichTextBoxDelegate1(RichTextBox pb, int pv);
         private SetUlRichTextBoxDelegate1 ulSetRichTextBoxDelegate1;
@@ -576,19 +576,19 @@ namespace oblaria
 
         public delegate void SetUlSSDelegate(StatusStrip ss);
         private SetUlSSDelegate ulSetSSDelegate;
-        #endregion 354.  consructor and checkr
+        #endregion delegates that update controls
 
                         
 		// Операции на форме - 1
-		#region 140.  MainForm_Load
+		#region MainForm_Load
 					
 
 
 		private static System.UnhandledExceptionEventHandler q;
 
-		#endregion  140.  MainForm_Load
+		#endregion MainForm_Load
 
-        #region 206. Button8() - Запуск пакетирования Создать коллаж!! btn8_CreateBestMosaic_Click
+        #region Button8() - Запуск пакетирования Создать коллаж!! btn8_CreateBestMosaic_Click
 
         private void button8_Click(object sender, System.EventArgs e)
 		{
@@ -599,7 +599,7 @@ namespace oblaria
 
             SentandGetURLData("3");
             
-            #region 717. Услови переразметки запуск промежуточных функций о начале запуска построения фотомозаики
+            #region Услови переразметки запуск промежуточных функций о начале запуска построения фотомозаики
 
             // Only cells that are both included and shown lose their cached bitmap here; all other
             // cells keep theirs.
@@ -625,7 +625,7 @@ namespace oblaria
             // reclaimed before the new build starts allocating.
             CollectAllResources();
            
-            #endregion 717. Услови переразметки запуск промежуточных функций о начале запуска построения фотомозаики
+            #endregion Услови переразметки запуск промежуточных функций о начале запуска построения фотомозаики
 
             colorSlider_sizeofphotomosaic.Maximum = s3;
             
@@ -654,7 +654,7 @@ namespace oblaria
             
             ShowNumberOfSelectedOriginals();
 
-            #region 721. Запусе треда программы этой фигни. метода methodCreationOfMosaic()
+            #region Запусе треда программы этой фигни. метода methodCreationOfMosaic()
 
             // This guard only skips starting a second build thread. Everything above it still runs
             // on every click, including disposing cell bitmaps and removing tabs, even while a
@@ -677,12 +677,12 @@ namespace oblaria
                 // The 0 reaches methodCreationOfMosaic as its boxed obj argument.
                 thread_mainCreation.Start(0);
             } 
-            #endregion 721. Запусе треда программы этой фигни. метода methodCreationOfMosaic()
+            #endregion Запусе треда программы этой фигни. метода methodCreationOfMosaic()
         }
 
-        #endregion 206. Button8() - Запуск пакетирования Создать коллаж!! btn8_CreateBestMosaic_Click
+        #endregion Button8() - Запуск пакетирования Создать коллаж!! btn8_CreateBestMosaic_Click
 
-        #region 730. method copy of methodCreationOfMosaicCashedImages(object obj)
+        #region method copy of methodCreationOfMosaicCashedImages(object obj)
 
         /// <summary>
         /// Sets the cache progress bounds and advances the counter until stopped. Then, under
@@ -697,7 +697,7 @@ namespace oblaria
              Instance.WriteLogFile1("method_CreationOfMosaicCashedImages"+ SourceBlocks.Count.ToString());
 
 
-            #region 813. Фоновый поток
+            #region Фоновый поток
 
             // SourceBlocks.Count is read again on every pass. Setting _shouldStop or
             // bool_stoptheThread1 ends the loop early. Even a full pass leaves
@@ -706,11 +706,11 @@ namespace oblaria
 			{
                 progressbarCreation_current3 = i;
             }
-            #endregion 813. Фоновый поток
+            #endregion Фоновый поток
 
             Instance.WriteLogFile1("zoom_end0");
 
-            #region 841. Удаление ненужных ресурсов
+            #region Удаление ненужных ресурсов
 
                 // cashlocker is held across the dispose and the reassignment, so other code that
                 // takes this lock never sees MainImage2 between the two steps.
@@ -736,7 +736,7 @@ namespace oblaria
                 Instance.WriteLogFile1("zoom_end1");
                 System.Threading.Monitor.Exit(cashlocker);
                 
-            #endregion 841. Удаление ненужных ресурсов
+            #endregion Удаление ненужных ресурсов
 
             Instance.WriteLogFile1("zoom_end1");
 
@@ -750,9 +750,9 @@ namespace oblaria
 
         }
 
-        #endregion 730. copy of methodCreationOfMosaicCashedImages(object obj)
+        #endregion copy of methodCreationOfMosaicCashedImages(object obj)
 
-        #region 814. Поток генерации изоклеток. Построение ячеек с наложением
+        #region Поток генерации изоклеток. Построение ячеек с наложением
 
 
 
@@ -780,7 +780,7 @@ namespace oblaria
 
             #region Наложения и способы наложения
 
-                #region 247. Перекладка непрозрачного изображения за размытым
+                #region Перекладка непрозрачного изображения за размытым
             // The type 1 result is built from overlayOrig only; the background drawn above does
             // not enter the returned image.
             if (Instance.intTypeOfColorization == 1)
@@ -795,9 +795,9 @@ namespace oblaria
                     return (Bitmap)tr1.CreateImageAfterTransparentFilter1((Bitmap)overlayOrig);
                 
             }
-                #endregion 247. Перекладка непрозрачного изображения за размытым
+                #endregion Перекладка непрозрачного изображения за размытым
             
-            	#region 311. Softlight комбинация Softlight и Transparent
+            	#region Softlight комбинация Softlight и Transparent
             if (Instance.intTypeOfColorization == 2)
             {
                 
@@ -816,7 +816,7 @@ namespace oblaria
                 using (Bitmap softLight = (Bitmap)sl1.CreateImageAfterSoftLightFilter1(bmp_BackgroundBitmap, overlayOrig)) return (Bitmap)tr2.CreateImageAfterTransparentFilter1(softLight);
                 
             }
-            #endregion 311. Softlight комбинация Softlight и Transparent
+            #endregion Softlight комбинация Softlight и Transparent
             #endregion Наложения и способы наложения
 
 
@@ -826,17 +826,17 @@ namespace oblaria
                                                             
         }
 
-        #endregion 814. Поток генерации изоклеток
+        #endregion Поток генерации изоклеток
 
-        #region 731. Метод построения коллажа methodCreationOfMosaic34()
+        #region Метод построения коллажа methodCreationOfMosaic34()
 
         public void methodCreationOfMosaic34_old(object obj)
         {
         }
 
-        #endregion 731. Метод построения коллажа methodCreationOfMosaic34()
+        #endregion Метод построения коллажа methodCreationOfMosaic34()
 
-        #region 142. GetCheckedMaxRadius(); 
+        #region GetCheckedMaxRadius(); 
         /// <summary>
         /// Returns intRadiusOfDuplicates capped at GetMaxRadius(). Only the upper side is limited,
         /// so a zero or negative setting comes back unchanged. For example, a setting of 10 with
@@ -853,11 +853,11 @@ namespace oblaria
                 return Instance.intRadiusOfDuplicates;
             }
         }
-        #endregion 142. GetCheckedMaxRadius(); 
+        #endregion GetCheckedMaxRadius(); 
 
 
 
-        #region 142. GetMaxRadius()
+        #region GetMaxRadius()
 
         /// <summary>
         /// Upper bound for the duplicate radius. It depends only on intnumberOfSelectedOriginals
@@ -912,6 +912,6 @@ namespace oblaria
 
             return intmaxr;
         }	
-        #endregion 142. GetMaxRadius()
+        #endregion GetMaxRadius()
 	}
 }
