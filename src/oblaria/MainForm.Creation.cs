@@ -58,7 +58,7 @@ namespace oblaria
 			// list is cleared they can no longer be reached.
 			for (iy = 0; iy < SourceBlocks.Count; iy++)
 			{
-				SCell1 oldcell = ((SCell1)(SourceBlocks[iy]));
+				SCell1 oldcell = (SCell1)SourceBlocks[iy];
 				if (oldcell.bmpCurrentBlockSRC1 != null)
 				{
 					oldcell.bmpCurrentBlockSRC1.Dispose();
@@ -72,49 +72,49 @@ namespace oblaria
 
 				for (int x = 0; x < imgSrcResized.Width; x += size_of_block_1stLevel)
 				{
-					int iiii = 0;
+					int rowIndex = 0;
 					for (int y = 0; y < imgSrcResized.Height; y += size_of_block_1stLevel)
 					{
 						progressbarCreation_current = x;
-						Bitmap oldbmp111 = new Bitmap(size_of_block_1stLevel,size_of_block_1stLevel);
+						Bitmap blockBitmap = new Bitmap(size_of_block_1stLevel,size_of_block_1stLevel);
 					
 
-						Graphics g111 = Graphics.FromImage(oldbmp111);		
+						Graphics blockGraphics = Graphics.FromImage(blockBitmap);		
 						// Nearest-neighbour copying keeps the block's pixels unblended. The colour
 						// measures are then taken from the source pixels as they are.
-						g111.InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.NearestNeighbor;
-						g111.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.Default;
-						g111.PixelOffsetMode = System.Drawing.Drawing2D.PixelOffsetMode.Default;
-						g111.CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
-						g111.DrawImage(imgSrcResized, new Rectangle(0, 0, size_of_block_1stLevel, size_of_block_1stLevel), new Rectangle(x, y, size_of_block_1stLevel, size_of_block_1stLevel), GraphicsUnit.Pixel);
+						blockGraphics.InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.NearestNeighbor;
+						blockGraphics.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.Default;
+						blockGraphics.PixelOffsetMode = System.Drawing.Drawing2D.PixelOffsetMode.Default;
+						blockGraphics.CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+						blockGraphics.DrawImage(imgSrcResized, new Rectangle(0, 0, size_of_block_1stLevel, size_of_block_1stLevel), new Rectangle(x, y, size_of_block_1stLevel, size_of_block_1stLevel), GraphicsUnit.Pixel);
 
 
 						
-						SCell1 obj1 = new SCell1(oldbmp111, size_of_block_1stLevel, size_of_block_1stLevel);					
+						SCell1 block = new SCell1(blockBitmap, size_of_block_1stLevel, size_of_block_1stLevel);					
 						// Relative coordinates use intBeginMaxSize1024 per first-level block,
 						// independent of the pixel block size. The level grids at the a2 step
 						// depend on this unit.
-						obj1.intOtnositKoord_x = ix * intBeginMaxSize1024;
-						obj1.intOtnositKoord_y = iiii * intBeginMaxSize1024;
-						obj1.src_global_x = x;
-						obj1.src_global_y = y;
+						block.intOtnositKoord_x = ix * intBeginMaxSize1024;
+						block.intOtnositKoord_y = rowIndex * intBeginMaxSize1024;
+						block.src_global_x = x;
+						block.src_global_y = y;
 						
-						obj1.minimumwidth = Math.Min(size_of_block_1stLevel, size_of_block_1stLevel);
+						block.minimumwidth = Math.Min(size_of_block_1stLevel, size_of_block_1stLevel);
 
 						
 
 						// counter12345 keeps growing across runs, so block ids stay unique.
 						// dictSCell1.Add below throws on a repeated id.
 						Instance.counter12345 = Instance.counter12345 + 1;
-						obj1.id = Instance.counter12345;
+						block.id = Instance.counter12345;
 						
 
-						// oldbmp111 is disposed right after this call, so anything CreateObjects
+						// blockBitmap is disposed right after this call, so anything CreateObjects
 						// keeps from it must be a copy.
-						obj1.CreateObjects(Instance.counter12345);
-						oldbmp111.Dispose();
-						g111.Dispose();
-						iiii = iiii + 1;
+						block.CreateObjects(Instance.counter12345);
+						blockBitmap.Dispose();
+						blockGraphics.Dispose();
+						rowIndex = rowIndex + 1;
 
 
 					}
@@ -164,13 +164,6 @@ namespace oblaria
 
 
 
-			double dfxsum = maxlevel - 2;
-			double s = imgSrcResized.Width * imgSrcResized.Height;
-
-
-
-			double jk1 = size_of_block_1stLevel / Math.Pow(2, (dfxsum));
-			int jk = (int)(s / dfxsum);
 
 
 
@@ -203,28 +196,28 @@ namespace oblaria
 			}
 
 			Instance.WriteLogFile1("l3");
-			ArrayList oldal230202c = new ArrayList();
+			ArrayList maxRaznostList = new ArrayList();
 			Instance.WriteLogFile1("l4");
 			for (itod = 0; itod < this.SourceBlocks.Count; itod++)
 			{
-				SCell1 s2 = ((oblaria.SCell1)(this.SourceBlocks[itod]));
+				SCell1 cell = (SCell1)this.SourceBlocks[itod];
 
-				if (s2.level == 2 && s2.currentraznost >= 0)
+				if (cell.level == 2 && cell.currentraznost >= 0)
 				{
-					oldal230202c.Add(new classFormaxraznost(s2.GetMaxRaznost()));
+					maxRaznostList.Add(new classFormaxraznost(cell.GetMaxRaznost()));
 				}
 
 
 			}
 			Instance.WriteLogFile1("l5");
 			IComparer myComparer = new MyComparer2();
-			oldal230202c.Sort(myComparer);
+			maxRaznostList.Sort(myComparer);
 
 			Instance.WriteLogFile1("l6");
 			// The threshold is the entry at position count / coefficient in the list ordered by
 			// MyComparer2. For example, 100 blocks with coefficient 4 take entry 25. The list must
 			// hold at least one level-2 block with currentraznost >= 0, or the index below throws.
-			int kx = (int)(oldal230202c.Count / this.coefficients2[2]);
+			int kx = (int)(maxRaznostList.Count / this.coefficients2[2]);
 			if (kx <= 1)
 			{
 				kx = 1;
@@ -232,7 +225,7 @@ namespace oblaria
 
 			Instance.WriteLogFile1("l7");
 
-			this.arrayofMaxRaznost[2] = ((classFormaxraznost)oldal230202c[kx - 1]).r1;
+			this.arrayofMaxRaznost[2] = ((classFormaxraznost)maxRaznostList[kx - 1]).r1;
 
 			Instance.WriteLogFile1("l8");
 
@@ -240,10 +233,10 @@ namespace oblaria
 		
 			for (itod = 0; itod < this.SourceBlocks.Count; itod++)
 			{
-				SCell1 kk = ((oblaria.SCell1)(this.SourceBlocks[itod]));
-				if (kk.level == 2 && kk.currentraznost >= 0)
+				SCell1 cell = (SCell1)this.SourceBlocks[itod];
+				if (cell.level == 2 && cell.currentraznost >= 0)
 				{
-					kk.GetUpdatedBlockBitmap_forExperiments();
+					cell.GetUpdatedBlockBitmap_forExperiments();
 				}
 
 			}
@@ -251,42 +244,42 @@ namespace oblaria
 
 			// Levels are handled upward from 3. Each level's threshold is taken only from blocks
 			// whose bool_flagIsShow is set, after all lower levels have been regenerated.
-			for (int mmm = 3; mmm <= maxlevel; mmm++)
+			for (int level = 3; level <= maxlevel; level++)
 			{
 
 				Instance.WriteLogFile1("levels1");
-				ArrayList oldal230202c2 = new ArrayList();
+				ArrayList levelMaxRaznostList = new ArrayList();
 				for (itod = 0; itod < this.SourceBlocks.Count; itod++)
 				{
-					SCell1 s23 = ((oblaria.SCell1)(this.SourceBlocks[itod]));
-					if (s23.level == mmm && s23.currentraznost >= 0 && s23.bool_flagIsShow)
+					SCell1 cell = (SCell1)this.SourceBlocks[itod];
+					if (cell.level == level && cell.currentraznost >= 0 && cell.bool_flagIsShow)
 					{
-						oldal230202c2.Add(new classFormaxraznost(s23.GetMaxRaznost()));
+						levelMaxRaznostList.Add(new classFormaxraznost(cell.GetMaxRaznost()));
 					}
 
 				}
 
 				Instance.WriteLogFile1("w1");
 				IComparer myComparer2 = new MyComparer2();
-				oldal230202c2.Sort(myComparer2);
+				levelMaxRaznostList.Sort(myComparer2);
 
-				int kx2 = (int)(oldal230202c2.Count / this.coefficients2[mmm]);
+				int kx2 = (int)(levelMaxRaznostList.Count / this.coefficients2[level]);
 				if (kx2 <= 1)
 				{
 					kx2 = 1;
 				}
 				// An empty level keeps arrayofMaxRaznost at 0 for that index.
-				if (oldal230202c2.Count > 0)
+				if (levelMaxRaznostList.Count > 0)
 				{
-					this.arrayofMaxRaznost[mmm] = ((classFormaxraznost)oldal230202c2[kx2 - 1]).r1;
+					this.arrayofMaxRaznost[level] = ((classFormaxraznost)levelMaxRaznostList[kx2 - 1]).r1;
 				}
   Instance.WriteLogFile1("w2");
 				for (itod = 0; itod < this.SourceBlocks.Count; itod++)
 				{
-					SCell1 kk2 = ((oblaria.SCell1)(this.SourceBlocks[itod]));
-					if (kk2.level == mmm && kk2.currentraznost >= 0)
+					SCell1 cell = (SCell1)this.SourceBlocks[itod];
+					if (cell.level == level && cell.currentraznost >= 0)
 					{
-						kk2.GetUpdatedBlockBitmap_forExperiments();
+						cell.GetUpdatedBlockBitmap_forExperiments();
 					}
 				}
 			}
@@ -297,24 +290,24 @@ namespace oblaria
 			{
 				this.progressbarCreation_current = itod;
 
-				SCell1 sc12222  = ((oblaria.SCell1)(this.SourceBlocks[itod]));
-				if (sc12222.level == 2)
+				SCell1 cell = (SCell1)this.SourceBlocks[itod];
+				if (cell.level == 2)
 				{
-					sc12222.GetUpdatedBlockBitmap3();
-					sc12222.GetUpdatedBlockWithMosaic55();
+					cell.GetUpdatedBlockBitmap3();
+					cell.GetUpdatedBlockWithMosaic55();
 
 				}
 			}
 			Instance.WriteLogFile1("w5");
-			int oldi_counterofselected = 0;
-			int oldii = 0;
+			int selectedCount = 0;
+			int cellsDone = 0;
 			for (itod = 0; itod < this.SourceBlocks.Count; itod++)
 			{
-				SCell1 q124 = ((oblaria.SCell1)(this.SourceBlocks[itod]));
+				SCell1 cell = (SCell1)this.SourceBlocks[itod];
 
-				if (q124.includeToList && q124.isShow1)
+				if (cell.includeToList && cell.isShow1)
 				{
-					oldi_counterofselected++;
+					selectedCount++;
 				}
 			}
 			Instance.WriteLogFile1("w6");
@@ -340,57 +333,57 @@ namespace oblaria
 			// Selected blocks are dealt round-robin into ar1..ar8 by intProcessorCount. For
 			// example, with 3, blocks 1, 4, 7 and so on go to ar1. Only eight lists exist, so this
 			// split covers values 1 to 8.
-			int iic2 = 0;
+			int listNumber = 0;
 			Instance.WriteLogFile1("s6");
 			for (itod = 0; itod < this.SourceBlocks.Count; itod++)
 			{
 
 				this.progressbarCreation_current = itod;
-				SCell1 s555 = ((oblaria.SCell1)(this.SourceBlocks[itod]));
+				SCell1 cell = (SCell1)this.SourceBlocks[itod];
 				
-				if (s555.includeToList & s555.isShow1)
+				if (cell.includeToList & cell.isShow1)
 				{
-					iic2++;
-					if (iic2 == 1)
+					listNumber++;
+					if (listNumber == 1)
 					{
 						this.ar1.Add(itod);
 					}
-					if (iic2 == 2)
+					if (listNumber == 2)
 					{
 						this.ar2.Add(itod);
 					}
-					if (iic2 == 3)
+					if (listNumber == 3)
 					{
 						this.ar3.Add(itod);
 					}
 
-					if (iic2 == 4)
+					if (listNumber == 4)
 					{
 						this.ar4.Add(itod);
 					}
-                    if (iic2 == 5)
+                    if (listNumber == 5)
                     {
                         this.ar5.Add(itod);
                     }
 
-                    if (iic2 == 6)
+                    if (listNumber == 6)
                     {
                         this.ar6.Add(itod);
                     }
-                    if (iic2 == 7)
+                    if (listNumber == 7)
                     {
                         this.ar7.Add(itod);
                     }
-                    if (iic2 == 8)
+                    if (listNumber == 8)
                     {
                         this.ar8.Add(itod);
                     }
 
 
 
-                    if (this.intProcessorCount == iic2)
+                    if (this.intProcessorCount == listNumber)
 					{
-						iic2 = 0;
+						listNumber = 0;
 
 					}
 
@@ -404,7 +397,7 @@ namespace oblaria
 			Instance.WriteLogFile1("s1");
 			this.bool_isBegin1 = true;
 			this.progressbarCreation_current = 0;
-			this.progressbarCreation_max = oldi_counterofselected;
+			this.progressbarCreation_max = selectedCount;
 			this.bool_Is777ThreadsFinishFlag = false;
 			// Blocks the calling thread until bool_Is777ThreadsFinishFlag is set elsewhere. This
 			// method therefore must not run on the UI thread.
@@ -422,77 +415,73 @@ namespace oblaria
 				Instance.WriteLogFile1("s7");
 				this.strStatusOfCraationOfMosaic = GS("str_Step4");
 				Instance.WriteLogFile1("s8");
-				this.progressbarCreation_max = oldi_counterofselected + 1;
+				this.progressbarCreation_max = selectedCount + 1;
 				Instance.WriteLogFile1("z");
 				this.progressbarCreation_current = 0;
 				// Duplicate pass, one level at a time. Each cell tries its ranked candidates in
 				// array order. A candidate is rejected while any cell of the same level inside the
 				// square of half-width iRadius already uses the same MD5.
-				for (int mmm = 2; mmm <= maxlevel; mmm++)
+				for (int level = 2; level <= maxlevel; level++)
 				{
 					Instance.WriteLogFile1("z1");
-					ArrayList kkk111 = new ArrayList();
+					ArrayList levelCells = new ArrayList();
 					for (itod = 0; itod < this.SourceBlocks.Count; itod++)
 					{
-						SCell1 s555 = ((oblaria.SCell1)(this.SourceBlocks[itod]));
-						if (s555.includeToList & s555.isShow1 && s555.level == mmm)
+						SCell1 cell = (SCell1)this.SourceBlocks[itod];
+						if (cell.includeToList & cell.isShow1 && cell.level == level)
 						{
 							// Clears the previous choice of every cell at this level before the
 							// pass starts.
-							s555.newIdMD5 = "";
-							s555.newCARCIId = -1;
-							s555.newid = -1;
-							kkk111.Add(s555);
+							cell.newIdMD5 = "";
+							cell.newCARCIId = -1;
+							cell.newid = -1;
+							levelCells.Add(cell);
 						}
 					}
 					Instance.WriteLogFile1("z2");
-					IComparer myComparer11 = new MyComparerSCell();
+					IComparer cellComparer = new MyComparerSCell();
 					Instance.WriteLogFile1("z3");
-					kkk111.Sort(myComparer11);
+					levelCells.Sort(cellComparer);
 					Instance.WriteLogFile1("z4");
-					Instance.WriteLogFile1(kkk111.Count.ToString());
-					for (iic2 = 0; iic2 < kkk111.Count; iic2++)
+					Instance.WriteLogFile1(levelCells.Count.ToString());
+					for (int cellIndex = 0; cellIndex < levelCells.Count; cellIndex++)
 					{
 
-						oldii++;
-						this.progressbarCreation_current = oldii;
+						cellsDone++;
+						this.progressbarCreation_current = cellsDone;
 						Instance.WriteLogFile1("x_1");
-						SCell1 zzzz2 = (SCell1)kkk111[iic2];
+						SCell1 cell = (SCell1)levelCells[cellIndex];
 						Instance.WriteLogFile1("x_2");
-						zzzz2.isSelected = true;
-						bool flag777 = false;
+						cell.isSelected = true;
+						bool candidateAccepted = false;
 						int step = 0;
-						while (flag777 == false)
+						while (candidateAccepted == false)
 						{
 							Instance.WriteLogFile1("x_3");
-							int idOfRnd = zzzz2.array[step];
+							int idOfRnd = cell.array[step];
 							Instance.WriteLogFile1("x_4");
-							int m1 = ((CellImage)this.cellImages_2x2Box[idOfRnd]).IdCARCI;
 							Instance.WriteLogFile1("x_5");
-							string m2 = ((CellImage)this.cellImages_2x2Box[idOfRnd]).MD5;
-							flag777 = true;
-							int count1 = 0;
+							candidateAccepted = true;
 							int icell = 0;
 							Instance.WriteLogFile1("x_6");
-							for (icell = 0; icell < kkk111.Count; icell++)
+							for (icell = 0; icell < levelCells.Count; icell++)
 							{
 								Instance.WriteLogFile1("x_7");
 								// iRadius widens the square to cover the diagonal. For example,
 								// intGetMaxRadius 3 gives (int)(3 * 1.414) + 1 = 5 cells on each
 								// side.
-								int iRadius = (int)((float)intGetMaxRadius * Math.Sqrt(2)) + 1;
+								int iRadius = (int)(intGetMaxRadius * Math.Sqrt(2)) + 1;
 								Instance.WriteLogFile1("x_8");
-								SCell1 zz1 = (SCell1)kkk111[icell];
+								SCell1 neighbour = (SCell1)levelCells[icell];
 								Instance.WriteLogFile1("x_9");
-								if (zz1.intXOfLevel >= zzzz2.intXOfLevel - iRadius && zz1.intXOfLevel <= zzzz2.intXOfLevel + iRadius && zz1.intYOfLevel >= zzzz2.intYOfLevel - iRadius && zz1.intYOfLevel <= zzzz2.intYOfLevel + iRadius)
+								if (neighbour.intXOfLevel >= cell.intXOfLevel - iRadius && neighbour.intXOfLevel <= cell.intXOfLevel + iRadius && neighbour.intYOfLevel >= cell.intYOfLevel - iRadius && neighbour.intYOfLevel <= cell.intYOfLevel + iRadius)
 								{
 									Instance.WriteLogFile1("x_10");
-									count1++;
 									Instance.WriteLogFile1("x_11");
-									if ((zz1.isSelected == true) & zz1.newIdMD5 == ((CellImage)this.cellImages_2x2Box[idOfRnd]).MD5)
+									if ((neighbour.isSelected == true) & neighbour.newIdMD5 == ((CellImage)this.cellImages_2x2Box[idOfRnd]).MD5)
 									{
 										Instance.WriteLogFile1("x_12");
-										flag777 = false;
+										candidateAccepted = false;
 									}
 								}
 
@@ -503,34 +492,34 @@ namespace oblaria
 							// Once the last candidate index is reached, the choice falls back to a
 							// random entry of array, so the while loop always ends. array must
 							// hold at least one entry, or the index at step 0 throws.
-							if (step == zzzz2.array.Length - 1)
+							if (step == cell.array.Length - 1)
 							{
 
 								Instance.WriteLogFile1("x_14");
-								flag777 = true;
-								Random ss = new Random((int)System.DateTime.Now.Ticks);
+								candidateAccepted = true;
+								Random random = new Random((int)System.DateTime.Now.Ticks);
 								Instance.WriteLogFile1("x_15");
-								int rnd = ss.Next(0, zzzz2.array.Length);
+								int rnd = random.Next(0, cell.array.Length);
 								Instance.WriteLogFile1("x_16");
-								idOfRnd = zzzz2.array[rnd];
+								idOfRnd = cell.array[rnd];
 								Instance.WriteLogFile1("x_17");
-								zzzz2.newid = idOfRnd;
+								cell.newid = idOfRnd;
 								Instance.WriteLogFile1("x_18");
-								flag777 = true;
-								zzzz2.isSelected = true;
-								zzzz2.newIdMD5 = ((CellImage)this.cellImages_2x2Box[idOfRnd]).MD5;
+								candidateAccepted = true;
+								cell.isSelected = true;
+								cell.newIdMD5 = ((CellImage)this.cellImages_2x2Box[idOfRnd]).MD5;
 								Instance.WriteLogFile1("x_19");
 							}
 							else
 							{
-								if (flag777 == true)
+								if (candidateAccepted == true)
 								{
 									Instance.WriteLogFile1("x_20");
-									zzzz2.newid = idOfRnd;
+									cell.newid = idOfRnd;
 									Instance.WriteLogFile1("x_21");
-									zzzz2.isSelected = true;
+									cell.isSelected = true;
 									Instance.WriteLogFile1("x_22");
-									zzzz2.newIdMD5 = ((CellImage)this.cellImages_2x2Box[idOfRnd]).MD5;
+									cell.newIdMD5 = ((CellImage)this.cellImages_2x2Box[idOfRnd]).MD5;
 									Instance.WriteLogFile1("x_23");
 
 								}
@@ -551,12 +540,12 @@ namespace oblaria
 			ArrayList apparr = new ArrayList();
 			for (itod = 0; itod < this.SourceBlocks.Count; itod++)
 			{
-				SCell1 zz1 = (SCell1)(this.SourceBlocks[itod]);
-				if (zz1.includeToList & zz1.isShow1)
+				SCell1 cell = (SCell1)this.SourceBlocks[itod];
+				if (cell.includeToList & cell.isShow1)
 				{
-					if (apparr.Contains(zz1.newIdMD5) == false)
+					if (apparr.Contains(cell.newIdMD5) == false)
 					{
-						apparr.Add(zz1.newIdMD5);
+						apparr.Add(cell.newIdMD5);
 					}
 
 				}
@@ -573,12 +562,12 @@ namespace oblaria
 			// done.
 			for (itod = 0; itod < this.SourceBlocks.Count; itod++)
 			{
-				SCell1 s555 = ((oblaria.SCell1)(this.SourceBlocks[itod]));
+				SCell1 cell = (SCell1)this.SourceBlocks[itod];
 
 
-				if (s555.bmpCurrentBlockSRC1 != null)
+				if (cell.bmpCurrentBlockSRC1 != null)
 				{
-					s555.bmpCurrentBlockSRC1.Dispose();
+					cell.bmpCurrentBlockSRC1.Dispose();
 				}
 
 			}
@@ -589,7 +578,7 @@ namespace oblaria
 			// every shown block needs c1..c4 to be non-null.
 			for (itod = 0; itod < this.SourceBlocks.Count; itod++)
 			{
-				SCell1 sFather = ((oblaria.SCell1)(this.SourceBlocks[itod]));
+				SCell1 sFather = (SCell1)this.SourceBlocks[itod];
 				if (sFather.includeToList & sFather.isShow1)
 				{
 					if (sFather.c1.includeToList & sFather.c1.isShow1)
@@ -623,7 +612,7 @@ namespace oblaria
 			Dictionary<int, SCell1> dictSCell1 = new Dictionary<int, SCell1>();
 			for (itod = 0; itod < this.SourceBlocks.Count; itod++)
 			{
-				SCell1 sAll = ((oblaria.SCell1)(this.SourceBlocks[itod]));
+				SCell1 sAll = (SCell1)this.SourceBlocks[itod];
 				dictSCell1.Add(sAll.id, sAll);
 			}
 
@@ -632,7 +621,7 @@ namespace oblaria
 			// arrayFirstLevelSCell2 must not be null here.
 			for (itod = 0; itod < this.SourceBlocks.Count; itod++)
 			{
-				SCell1 sCur = ((oblaria.SCell1)(this.SourceBlocks[itod]));
+				SCell1 sCur = (SCell1)this.SourceBlocks[itod];
 				if (sCur.includeToList & sCur.isShow1)
 				{
 					SCell2 cellShown = new SCell2(sCur);
@@ -678,31 +667,23 @@ namespace oblaria
 ColorMetric ac1, ColorMetric ac2, ColorMetric ac3,
 ColorMetric ac4, ColorMetric ac5, ColorMetric ac6, ColorMetric ac7, ColorMetric ac8, ColorMetric ac9)
         {
-            Image oldr1;
-
-            int colichestvo = cellImages_2x2Box.Count;
-            int oldi = 0;
-
-            MasterImagePixel[] oldarraymaster = new MasterImagePixel[colichestvo];
-            for (oldi = 0; oldi < cellImages_2x2Box.Count; oldi++)
+            MasterImagePixel[] ranked = new MasterImagePixel[cellImages_2x2Box.Count];
+            for (int i = 0; i < cellImages_2x2Box.Count; i++)
             {
-                oldarraymaster[oldi] = new MasterImagePixel(((CellImage)cellImages_2x2Box[oldi]).fullname);
+                ranked[i] = new MasterImagePixel(((CellImage)cellImages_2x2Box[i]).fullname);
 
-                oldarraymaster[oldi].dec_min = GetDecartovoLength3x3(ac1, ac2, ac3,
+                ranked[i].dec_min = GetDecartovoLength3x3(ac1, ac2, ac3,
 ac4, ac5, ac6, ac7, ac8, ac9,
-(CellImage)cellImages_2x2Box[oldi]);
+(CellImage)cellImages_2x2Box[i]);
 
-                oldarraymaster[oldi].id = ((CellImage)cellImages_2x2Box[oldi]).id;
-                oldarraymaster[oldi].CurrentCellImage = new CellImage();
-                oldarraymaster[oldi].CurrentCellImage = ((CellImage)cellImages_2x2Box[oldi]).ClonePik();
+                ranked[i].id = ((CellImage)cellImages_2x2Box[i]).id;
+                ranked[i].CurrentCellImage = ((CellImage)cellImages_2x2Box[i]).ClonePik();
             }
 
             IComparer myComparer = new MyComparer();
-            Array.Sort(oldarraymaster, myComparer);
+            Array.Sort(ranked, myComparer);
 
-            oldr1 = oldarraymaster[0].CurrentCellImage.GetBitmapWithTrans();
-
-            return oldr1;
+            return ranked[0].CurrentCellImage.GetBitmapWithTrans();
 
         }
 
@@ -714,49 +695,45 @@ ac4, ac5, ac6, ac7, ac8, ac9,
  ColorMetric ac1, ColorMetric ac2, ColorMetric ac3,
  ColorMetric ac4, ColorMetric ac5, ColorMetric ac6, ColorMetric ac7, ColorMetric ac8, ColorMetric ac9)
         {
-            int IdBestRadius = (GetMaxRadius() * 2 + 1) * (GetMaxRadius() * 2 + 1);
-            if (IdBestRadius >= this.cellImages_2x2Box.Count)
+            int bestCount = (GetMaxRadius() * 2 + 1) * (GetMaxRadius() * 2 + 1);
+            if (bestCount >= this.cellImages_2x2Box.Count)
             {
-                IdBestRadius = this.cellImages_2x2Box.Count;
+                bestCount = this.cellImages_2x2Box.Count;
             }
-            int[] oldIDs = new int[IdBestRadius];
+            int[] ids = new int[bestCount];
             Random ranForNewBlocks = new Random(
                 (int)DateTime.Now.Ticks);
 
-            int colichestvo = cellImages_2x2Box.Count;
-            int oldi = 0;
+            MasterImagePixel[] ranked = new MasterImagePixel[cellImages_2x2Box.Count];
 
-            MasterImagePixel[] oldarraymaster = new MasterImagePixel[colichestvo];
-
-            for (oldi = 0; oldi < cellImages_2x2Box.Count; oldi++)
+            for (int i = 0; i < cellImages_2x2Box.Count; i++)
             {
-                oldarraymaster[oldi] = new MasterImagePixel(((CellImage)cellImages_2x2Box[oldi]).fullname);
+                ranked[i] = new MasterImagePixel(((CellImage)cellImages_2x2Box[i]).fullname);
 
-                oldarraymaster[oldi].dec_min = GetDecartovoLength3x3(ac1, ac2, ac3,
+                ranked[i].dec_min = GetDecartovoLength3x3(ac1, ac2, ac3,
 ac4, ac5, ac6, ac7, ac8, ac9,
-(CellImage)cellImages_2x2Box[oldi]);
+(CellImage)cellImages_2x2Box[i]);
 
-                oldarraymaster[oldi].id = ((CellImage)cellImages_2x2Box[oldi]).id;
-                oldarraymaster[oldi].CurrentCellImage = new CellImage();
-                oldarraymaster[oldi].CurrentCellImage = ((CellImage)cellImages_2x2Box[oldi]).ClonePik();
-                oldarraymaster[oldi].ii = oldi;
+                ranked[i].id = ((CellImage)cellImages_2x2Box[i]).id;
+                ranked[i].CurrentCellImage = ((CellImage)cellImages_2x2Box[i]).ClonePik();
+                ranked[i].ii = i;
             }
 
             IComparer myComparer = new MyComparer();
-            Array.Sort(oldarraymaster, myComparer);
-            for (int itod = 0; itod < oldIDs.Length; itod++)
+            Array.Sort(ranked, myComparer);
+            for (int itod = 0; itod < ids.Length; itod++)
             {
                 if (itod < cellImages_2x2Box.Count)
                 {
-                    oldIDs[itod] = oldarraymaster[itod].ii;
+                    ids[itod] = ranked[itod].ii;
                 }
                 else
                 {
-                    oldIDs[itod] = ranForNewBlocks.Next(0, cellImages_2x2Box.Count - 1);
+                    ids[itod] = ranForNewBlocks.Next(0, cellImages_2x2Box.Count - 1);
                 }
 
             }
-            return oldIDs;
+            return ids;
         }
         /// <summary>
         /// Mode 1 compares lightness only, and mode 0 compares all three channels. Any other mode
@@ -972,8 +949,7 @@ ac4, ac5, ac6, ac7, ac8, ac9,
         }
         public string Init_IP()
         {
-            string data = MainForm.GetURLData(strServerURL + "/core/init_ip.php");
-            return data;
+            return MainForm.GetURLData(strServerURL + "/core/init_ip.php");
         }
         /// <summary>
         /// Type 3, 11 and 7 each add their own n parameter. Only notes goes through UrlEncode; the
