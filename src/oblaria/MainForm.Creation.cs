@@ -103,15 +103,15 @@ namespace oblaria
 
 						
 
-						// counter12345 keeps growing across runs, so block ids stay unique.
+						// lastBlockId keeps growing across runs, so block ids stay unique.
 						// dictSCell1.Add below throws on a repeated id.
-						Instance.counter12345 = Instance.counter12345 + 1;
-						block.id = Instance.counter12345;
+						Instance.lastBlockId = Instance.lastBlockId + 1;
+						block.id = Instance.lastBlockId;
 						
 
 						// blockBitmap is disposed right after this call, so anything CreateObjects
 						// keeps from it must be a copy.
-						block.CreateObjects(Instance.counter12345);
+						block.CreateObjects(Instance.lastBlockId);
 						blockBitmap.Dispose();
 						blockGraphics.Dispose();
 						rowIndex = rowIndex + 1;

@@ -363,7 +363,7 @@ namespace oblaria
         private bool bool_firstStart_sp = true;
         public System.Collections.Queue queue; 
         public int intGlobalSummOfCash =0;
-        public int counter12345 ;
+        public int lastBlockId ;
         public int counter0_false;
         public int counter0_true;
         public int counter2_show;

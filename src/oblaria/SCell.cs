@@ -174,8 +174,8 @@ namespace oblaria
             // Ids are taken from one global counter before the recursion, so a parent always gets
             // a smaller id than its descendants (pre-order). SourceBlocks, filled at the end,
             // receives children before their parent (post-order).
-            MainForm.Instance.counter12345++;
-            int tagcounter = MainForm.Instance.counter12345;
+            MainForm.Instance.lastBlockId++;
+            int tagcounter = MainForm.Instance.lastBlockId;
             id = tagcounter;
 
             // GetAverageColor must run first. The 3x3 pass below disposes bmpCurrentBlockSRC when
@@ -249,8 +249,8 @@ namespace oblaria
 
         /// <summary>
         /// Makes the same decision as GetUpdatedBlockBitmap3 for this cell only, without visiting
-        /// the children. It counts the outcomes in ccc1 (not split) and ccc2 (split). The same
-        /// index range applies to arrayofMaxRaznost.
+        /// the children. It counts the outcomes in countKeptWhole and countSplit. The same index
+        /// range applies to arrayofMaxRaznost.
         /// </summary>
         public void GetUpdatedBlockBitmap_forExperiments()
         {
@@ -258,12 +258,12 @@ namespace oblaria
             double raznostfor = MainForm.Instance.arrayofMaxRaznost[level];
             if (this.GetMaxRaznost() > raznostfor & level <= MainForm.Instance.intLevels & includeToList)
             {
-                ccc2++;
+                countSplit++;
                 bool_flagIsShow = true;
             }
             else
             {
-                ccc1++;
+                countKeptWhole++;
                 this.bool_flagIsShow = false;
 
                 // The children exist even for the deepest measured cells, so these writes are
@@ -278,8 +278,8 @@ namespace oblaria
         /// <summary>
         /// Per-instance counters, touched only by GetUpdatedBlockBitmap_forExperiments.
         /// </summary>
-        private int ccc1 = 0;
-        private int ccc2 = 0;
+        private int countKeptWhole = 0;
+        private int countSplit = 0;
 
         /// <summary>
         /// Sets bool_flagIsShow over the tree: true means split this block further, false means

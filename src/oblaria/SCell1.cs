@@ -54,8 +54,8 @@ namespace oblaria
 		public ColorMetric AverageColor = new ColorMetric(0, 0, 0, 0, 0, 0);
 
 		public bool bool_flagIsShow = true;
-		int ccc1 = 0;
-		int ccc2 = 0;
+		int countKeptWhole = 0;
+		int countSplit = 0;
 		
 		public ColorMetric AverageColor_child1 = new ColorMetric(0, 0, 0, 0, 0, 0);
 		public ColorMetric AverageColor_child2 = new ColorMetric(0, 0, 0, 0, 0, 0);
@@ -96,8 +96,7 @@ namespace oblaria
 			this.fatherid = fatherid_;
 			// The shared counter is incremented before it is read, so a counter starting at 0
 			// gives the root id 1 and every block a distinct id within one run.
-			MainForm.Instance.counter12345++;this.id = MainForm.Instance.counter12345;
-			int ttt=this.id;
+			MainForm.Instance.lastBlockId++;this.id = MainForm.Instance.lastBlockId;
 			AverageColor = GetAverageColor();
 			// Must run after GetAverageColor and before GetRaznost. It reads this block's bitmap,
 			// cuts the four child bitmaps from it and then disposes it. GetRaznost compares
@@ -144,8 +143,8 @@ namespace oblaria
 		}
 
 		/// <summary>
-		/// Same test as GetUpdatedBlockBitmap3 for this block alone, without descending. ccc1 and
-		/// ccc2 count the two outcomes on this instance only.
+		/// Same test as GetUpdatedBlockBitmap3 for this block alone, without descending.
+		/// countKeptWhole and countSplit count the two outcomes on this instance only.
 		/// </summary>
 		public void GetUpdatedBlockBitmap_forExperiments()
 		{
@@ -156,7 +155,7 @@ namespace oblaria
 			
 			if(((GetMaxRaznost()<=maxraz) | (level>MainForm.Instance.intLevels)) | (this.includeToList==false))
 			{
-				ccc1++;
+				countKeptWhole++;
 				this.c1.bool_flagIsShow = false;
 				this.c2.bool_flagIsShow = false;
 				this.c3.bool_flagIsShow = false;
@@ -165,7 +164,7 @@ namespace oblaria
 			}
 			else 
 			{
-				ccc2++;
+				countSplit++;
 				this.bool_flagIsShow = true;
 			}
 		}
@@ -263,7 +262,6 @@ namespace oblaria
 		/// </summary>
 		public double GetRaznost()
 		{
-			int id_ = this.id;
 			double raznost = -1.0;
 			raznost = System.Math.Sqrt((double)((AverageColor.R - AverageColor_child1.R) * (AverageColor.R - AverageColor_child1.R) + (AverageColor.G - AverageColor_child1.G) * (AverageColor.G - AverageColor_child1.G)+ (AverageColor.B - AverageColor_child1.B) * (AverageColor.B - AverageColor_child1.B) +
 				(AverageColor.R - AverageColor_child2.R) * (AverageColor.R - AverageColor_child2.R) + (AverageColor.G - AverageColor_child2.G) * (AverageColor.G - AverageColor_child2.G) + (AverageColor.B - AverageColor_child2.B) * (AverageColor.B - AverageColor_child2.B) + 
@@ -293,7 +291,6 @@ namespace oblaria
 		average_color_R=0.0;
 		average_color_G=0.0;
 		average_color_B=0.0;
-		int id_4444 = this.id;
 		int w1 = sourceBitmap.Width;int h1 = sourceBitmap.Height;
 		bool boolFlowOrNot = false;
 		int numOfPixels = 0;
@@ -342,13 +339,10 @@ namespace oblaria
 		int_average_color_g = (int)(average_color_G/numOfPixels);
 		int_average_color_b = (int)(average_color_B/numOfPixels);
 				
-		int summ_intAverageColor = int_average_color_r+int_average_color_g+int_average_color_b;
-		int intMinBlack_ = intMinBlack;
 
 		this.AverageColor.R = int_average_color_r;
 		this.AverageColor.G = int_average_color_g;
 		this.AverageColor.B = int_average_color_b;	
-		int tttgty67 = this.AverageColor.R;
 	
 		// convert to LAB !
 		double R_ = int_average_color_r;
@@ -439,7 +433,6 @@ namespace oblaria
 		/// </summary>
 		public void GetAverageColorsForChild_()
 		{
-			int id_4444 = this.id;
 			Bitmap bitmap = bmpCurrentBlockSRC1;
 
 /* 5AVERAGE COLOROR CALCULATION - алгоритм вычисления средней яркости 
@@ -516,15 +509,15 @@ namespace oblaria
 			c3.bmpCurrentBlockSRC1 = this.GetCurrentBitmap(c3.src_x,c3.src_y,c3.src_w,c3.src_h);	
 			c4.bmpCurrentBlockSRC1 = this.GetCurrentBitmap(c4.src_x,c4.src_y,c4.src_w,c4.src_h);
 			
-			int tttemp = (int)(Math.Pow(2,this.level));
+			int levelDivisor = (int)(Math.Pow(2,this.level));
 			this.c1.intOtnositKoord_x = this.intOtnositKoord_x;
 			this.c1.intOtnositKoord_y = this.intOtnositKoord_y;
-			this.c2.intOtnositKoord_x = this.intOtnositKoord_x+MainForm.Instance.intBeginMaxSize1024/tttemp;
+			this.c2.intOtnositKoord_x = this.intOtnositKoord_x+MainForm.Instance.intBeginMaxSize1024/levelDivisor;
 			this.c2.intOtnositKoord_y = this.intOtnositKoord_y;
 			this.c3.intOtnositKoord_x = this.intOtnositKoord_x;
-			this.c3.intOtnositKoord_y = this.intOtnositKoord_y+MainForm.Instance.intBeginMaxSize1024/tttemp;
-			this.c4.intOtnositKoord_x = this.intOtnositKoord_x+MainForm.Instance.intBeginMaxSize1024/tttemp;
-			this.c4.intOtnositKoord_y = this.intOtnositKoord_y+MainForm.Instance.intBeginMaxSize1024/tttemp;
+			this.c3.intOtnositKoord_y = this.intOtnositKoord_y+MainForm.Instance.intBeginMaxSize1024/levelDivisor;
+			this.c4.intOtnositKoord_x = this.intOtnositKoord_x+MainForm.Instance.intBeginMaxSize1024/levelDivisor;
+			this.c4.intOtnositKoord_y = this.intOtnositKoord_y+MainForm.Instance.intBeginMaxSize1024/levelDivisor;
 			
 						
 			average_color_R1=0.0;
@@ -817,15 +810,15 @@ namespace oblaria
 			// places children at offsets of intBeginMaxSize1024/2, e.g. 512 for 1024, and level 2
 			// at 256. These coordinates follow that fixed square, not the pixel sizes in src_w and
 			// src_h.
-			int tttemp = (int)(Math.Pow(2,this.level));
+			int levelDivisor = (int)(Math.Pow(2,this.level));
 			this.c1.intOtnositKoord_x = this.intOtnositKoord_x;
 			this.c1.intOtnositKoord_y = this.intOtnositKoord_y;
-			this.c2.intOtnositKoord_x = this.intOtnositKoord_x+MainForm.Instance.intBeginMaxSize1024/tttemp;
+			this.c2.intOtnositKoord_x = this.intOtnositKoord_x+MainForm.Instance.intBeginMaxSize1024/levelDivisor;
 			this.c2.intOtnositKoord_y = this.intOtnositKoord_y;
 			this.c3.intOtnositKoord_x = this.intOtnositKoord_x;
-			this.c3.intOtnositKoord_y = this.intOtnositKoord_y+MainForm.Instance.intBeginMaxSize1024/tttemp;
-			this.c4.intOtnositKoord_x = this.intOtnositKoord_x+MainForm.Instance.intBeginMaxSize1024/tttemp;
-			this.c4.intOtnositKoord_y = this.intOtnositKoord_y+MainForm.Instance.intBeginMaxSize1024/tttemp;
+			this.c3.intOtnositKoord_y = this.intOtnositKoord_y+MainForm.Instance.intBeginMaxSize1024/levelDivisor;
+			this.c4.intOtnositKoord_x = this.intOtnositKoord_x+MainForm.Instance.intBeginMaxSize1024/levelDivisor;
+			this.c4.intOtnositKoord_y = this.intOtnositKoord_y+MainForm.Instance.intBeginMaxSize1024/levelDivisor;
 
 			// regions 0..3 are the four halves, regions 4..12 are the 3x3 grid, row by row
 			int[] halfStart_x = {0, intHalfWidth};

@@ -119,7 +119,7 @@ namespace oblaria
 		}
 	    
 	    public double MaxRaznost;
-	    private int ccc1; private int ccc2;
+	    private int countKeptWhole; private int countSplit;
 	    
 	    /// <summary>
 	    /// Copies a w by h region at 1:1 scale, so no pixel is resampled. For example, x=10, y=20,
