@@ -103,44 +103,9 @@ namespace oblaria
                 // Called before the L, A and B values are read below.
                 btCARCIElement.ParseLabData(0);
 
-                Int32 btnColumn = 0;
-                Int32 btnRow = 0;
-                String btStrNameOfCashedFile = "";
-                Int32 iCARCI = btCARCIElement.IdCARCI;
-
-                Int16 btL1 = btCARCIElement.L1;
-                Int16 btL2 = btCARCIElement.L2;
-                Int16 btL3 = btCARCIElement.L3;
-                Int16 btL4 = btCARCIElement.L4;
-                Int16 btL5 = btCARCIElement.L5;
-                Int16 btL6 = btCARCIElement.L6;
-                Int16 btL7 = btCARCIElement.L7;
-                Int16 btL8 = btCARCIElement.L8;
-                Int16 btL9 = btCARCIElement.L9;
-
-                Int16 btA1 = btCARCIElement.A1;
-                Int16 btA2 = btCARCIElement.A2;
-                Int16 btA3 = btCARCIElement.A3;
-                Int16 btA4 = btCARCIElement.A4;
-                Int16 btA5 = btCARCIElement.A5;
-                Int16 btA6 = btCARCIElement.A6;
-                Int16 btA7 = btCARCIElement.A7;
-                Int16 btA8 = btCARCIElement.A8;
-                Int16 btA9 = btCARCIElement.A9;
-
-                Int16 btB1 = btCARCIElement.B1;
-                Int16 btB2 = btCARCIElement.B2;
-                Int16 btB3 = btCARCIElement.B3;
-                Int16 btB4 = btCARCIElement.B4;
-                Int16 btB5 = btCARCIElement.B5;
-                Int16 btB6 = btCARCIElement.B6;
-                Int16 btB7 = btCARCIElement.B7;
-                Int16 btB8 = btCARCIElement.B8;
-                Int16 btB9 = btCARCIElement.B9;
-
                 // Uses the same cached-file name as isThisMD5InOriginalsExistInDB, so both look at
                 // one file per MD5.
-                btStrNameOfCashedFile = GetFullNameOfCashedFile_old(btCARCIElement.MD5, "_b", "qqq", "qqq");
+                String btStrNameOfCashedFile = GetFullNameOfCashedFile_old(btCARCIElement.MD5, "_b", "qqq", "qqq");
                 if (File.Exists(btStrNameOfCashedFile) == true)
                 {
                     FileInfo fi1 = new FileInfo(btStrNameOfCashedFile);
@@ -148,42 +113,39 @@ namespace oblaria
                     {
                         // Every cell gets the same column and row, taken from Instance.s2 and
                         // Instance.s3.
-                        btnColumn = Instance.s2;
-                        btnRow = Instance.s3;
-
                         // IdCARCI is passed both as the second and as the thirty-second argument.
                         cellImages_2x2Box.Add(new CellImage(
                             btStrNameOfCashedFile,
-                            iCARCI,
-                            btnColumn,
-                            btnRow,
-                            btL1,
-                            btL2,
-                            btL3,
-                            btL4,
-                            btL5,
-                            btL6,
-                            btL7,
-                            btL8,
-                            btL9,
-                            btA1,
-                            btA2,
-                            btA3,
-                            btA4,
-                            btA5,
-                            btA6,
-                            btA7,
-                            btA8,
-                            btA9,
-                            btB1,
-                            btB2,
-                            btB3,
-                            btB4,
-                            btB5,
-                            btB6,
-                            btB7,
-                            btB8,
-                            btB9,
+                            btCARCIElement.IdCARCI,
+                            Instance.s2,
+                            Instance.s3,
+                            btCARCIElement.L1,
+                            btCARCIElement.L2,
+                            btCARCIElement.L3,
+                            btCARCIElement.L4,
+                            btCARCIElement.L5,
+                            btCARCIElement.L6,
+                            btCARCIElement.L7,
+                            btCARCIElement.L8,
+                            btCARCIElement.L9,
+                            btCARCIElement.A1,
+                            btCARCIElement.A2,
+                            btCARCIElement.A3,
+                            btCARCIElement.A4,
+                            btCARCIElement.A5,
+                            btCARCIElement.A6,
+                            btCARCIElement.A7,
+                            btCARCIElement.A8,
+                            btCARCIElement.A9,
+                            btCARCIElement.B1,
+                            btCARCIElement.B2,
+                            btCARCIElement.B3,
+                            btCARCIElement.B4,
+                            btCARCIElement.B5,
+                            btCARCIElement.B6,
+                            btCARCIElement.B7,
+                            btCARCIElement.B8,
+                            btCARCIElement.B9,
                             btCARCIElement.IdCARCI,
                             btCARCIElement.IdFolders,
                             btCARCIElement.MD5,
