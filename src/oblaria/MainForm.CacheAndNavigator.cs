@@ -19,19 +19,16 @@ public partial class MainForm : Form
     /// </summary>
     public void AddClonesToDbCARCI(QueueElement tempQE, string strCurMD5)
     {
-        CARCIElement cARCIElement = new CARCIElement();
         ArrayList arrayList = new ArrayList();
-        arrayList.Clear();
-        Bitmap bitmap = new Bitmap(1, 1);
-        bool flag = false;
-        // If the cached file is missing, flag stays false and an empty list is still passed to
-        // InsertNewCARCIToDB.
+        bool loadFailed = false;
+        // If the cached file is missing, loadFailed stays false and an empty list is still passed
+        // to InsertNewCARCIToDB.
         if (File.Exists(GetFullNameOfCashedFile_old(strCurMD5, "_b", "qqq", "qqq")))
         {
             try
             {
-                bitmap = new Bitmap(GetFullNameOfCashedFile_old(strCurMD5, "_b", "qqq", "qqq"));
-                cARCIElement = new CARCIElement(bitmap, tempQE, strCurMD5)
+                Bitmap bitmap = new Bitmap(GetFullNameOfCashedFile_old(strCurMD5, "_b", "qqq", "qqq"));
+                CARCIElement cARCIElement = new CARCIElement(bitmap, tempQE, strCurMD5)
                 {
                     OrientationOrig = ENUM_ORIENTATION.Vertical
                 };
@@ -41,10 +38,10 @@ public partial class MainForm : Form
             {
                 // Any failure while loading or building the element skips the database insert
                 // entirely.
-                flag = true;
+                loadFailed = true;
             }
         }
-        if (!flag)
+        if (!loadFailed)
         {
             Instance.dm_local.InsertNewCARCIToDB(arrayList);
         }
@@ -63,13 +60,13 @@ public partial class MainForm : Form
             string extension = Path.GetExtension(tempQE.FullName);
             string directoryName = Path.GetDirectoryName(tempQE.FullName);
             Image imageFromFileName;
-            bool flag = false;
+            bool startsWithProgramName = false;
             // The "0000000" padding guarantees at least seven characters, so Substring(0, 7)
             // cannot throw on short file names.
-            string text = fileNameWithoutExtension + "0000000";
-            if (text.Substring(0, 7) == "oblaria")
+            string paddedName = fileNameWithoutExtension + "0000000";
+            if (paddedName.Substring(0, 7) == "oblaria")
             {
-                flag = true;
+                startsWithProgramName = true;
             }
 
             // A PNG is first opened with the GDI+ Bitmap constructor. If that throws,
@@ -85,7 +82,7 @@ public partial class MainForm : Form
                     imageFromFileName = GetImageFromFileName2(tempQE.FullName, extension);
                 }
             }
-            else if (extension.ToLower() == ".jpg" & flag)
+            else if (extension.ToLower() == ".jpg" & startsWithProgramName)
             {
                 try
                 {
@@ -138,33 +135,33 @@ public partial class MainForm : Form
                 int pt_bottom = 0;
                 int pt_right = 0;
                 int pt_top = 0;
-                int num = imageFromFileName.Width;
-                int num2 = imageFromFileName.Height;
-                double num3 = (double)s2;
-                double num4 = (double)s3;
-                // The crop always has height/width equal to s2/s3 (num5). An image whose
-                // height/width is below num5 is too wide and loses equal strips left and right;
-                // otherwise it loses equal strips top and bottom. Example with s2 = s3: an 800x600
-                // image gives num5 = num6 = 1, left = 400 - 300 = 100 and right = 700, so the
+                int sourceWidth = imageFromFileName.Width;
+                int sourceHeight = imageFromFileName.Height;
+                double tileHeight = s2;
+                double tileWidth = s3;
+                // The crop always has height/width equal to s2/s3 (tileHeightToWidth). An image
+                // whose height/width is below that is too wide and loses equal strips left and
+                // right; otherwise it loses equal strips top and bottom. Example with s2 = s3: an
+                // 800x600 image gives both ratios 1, left = 400 - 300 = 100 and right = 700, so the
                 // centred 600x600 region is kept.
-                double num5 = num3 / num4;
-                double num6 = num4 / num3;
+                double tileHeightToWidth = tileHeight / tileWidth;
+                double tileWidthToHeight = tileWidth / tileHeight;
                 Bitmap bitmap;
-                if ((int)exportmode_global == 0)
+                if (exportmode_global == ENUM_EXPORTMODES.C1rop)
                 {
-                    if ((double)num2 / (double)num < num5)
+                    if ((double)sourceHeight / sourceWidth < tileHeightToWidth)
                     {
                         pt_top = 0;
-                        pt_bottom = num2;
-                        pt_left = (int)(num / 2 - (double)num2 * num6 / 2.0);
-                        pt_right = (int)(num / 2 + (double)num2 * num6 / 2.0);
+                        pt_bottom = sourceHeight;
+                        pt_left = (int)(sourceWidth / 2 - sourceHeight * tileWidthToHeight / 2.0);
+                        pt_right = (int)(sourceWidth / 2 + sourceHeight * tileWidthToHeight / 2.0);
                     }
                     else
                     {
                         pt_left = 0;
-                        pt_right = num;
-                        pt_top = (int)(num2 / 2 - (double)num * num5 / 2.0);
-                        pt_bottom = (int)(num2 / 2 + (double)num * num5 / 2.0);
+                        pt_right = sourceWidth;
+                        pt_top = (int)(sourceHeight / 2 - sourceWidth * tileHeightToWidth / 2.0);
+                        pt_bottom = (int)(sourceHeight / 2 + sourceWidth * tileHeightToWidth / 2.0);
                     }
                     Rectangle rectangle = new Rectangle(pt_left, pt_top, pt_right - pt_left, pt_bottom - pt_top);
                     bitmap = new Bitmap(rectangle.Width, rectangle.Height);
@@ -186,29 +183,29 @@ public partial class MainForm : Form
                     // This mode pads instead of cropping. The whole image is drawn centred on a
                     // square canvas whose side is its longer dimension, filled with backColor.
                     // Example: 800x600 becomes 800x800 with the picture drawn at y = 100..700.
-                    int num7 = Math.Max(num, num2);
+                    int side = Math.Max(sourceWidth, sourceHeight);
                     int pt_y;
                     int pt_y2;
                     int pt_x;
                     int pt_x2;
-                    if ((double)num2 / (double)num < num5)
+                    if ((double)sourceHeight / sourceWidth < tileHeightToWidth)
                     {
-                        pt_y = (int)(((double)num7 - (double)num2) / 2.0);
-                        pt_y2 = pt_y + num2;
+                        pt_y = (int)((side - sourceHeight) / 2.0);
+                        pt_y2 = pt_y + sourceHeight;
                         pt_x = 0;
-                        pt_x2 = num7;
+                        pt_x2 = side;
                     }
                     else
                     {
-                        pt_x = (int)(((double)num7 - (double)num) / 2.0);
-                        pt_x2 = pt_x + num;
+                        pt_x = (int)((side - sourceWidth) / 2.0);
+                        pt_x2 = pt_x + sourceWidth;
                         pt_y = 0;
-                        pt_y2 = num2;
+                        pt_y2 = sourceHeight;
                     }
-                    Rectangle pt_resized = new Rectangle(0, 0, num, num2);
-                    bitmap = new Bitmap(num7, num7);
+                    Rectangle pt_resized = new Rectangle(0, 0, sourceWidth, sourceHeight);
+                    bitmap = new Bitmap(side, side);
                     Graphics graphics = Graphics.FromImage(bitmap);
-                    using (SolidBrush backBrush = new SolidBrush(backColor)) graphics.FillRectangle(backBrush, 0, 0, num7, num7);
+                    using (SolidBrush backBrush = new SolidBrush(backColor)) graphics.FillRectangle(backBrush, 0, 0, side, side);
                     Rectangle rectangle2 = new Rectangle(pt_x, pt_y, pt_x2 - pt_x, pt_y2 - pt_y);
                     if (imageFromFileName != null)
                     {
@@ -269,32 +266,26 @@ public partial class MainForm : Form
     {
         if (img != null)
         {
-            ImageCodecInfo encoder;
-            Encoder encoder3 = Encoder.Quality;
             EncoderParameters encoderParameters = new EncoderParameters(1);
-            EncoderParameters encoderParameters2 = encoderParameters;
-            string text = "";
-            text = GetFullNameOfCashedFile_old(strMD5, postfix, subfolder, name);
+            string fileName = GetFullNameOfCashedFile_old(strMD5, postfix, subfolder, name);
             try
             {
                 // An existing cached file is never overwritten, so the first version saved for
                 // this MD5 and postfix stays.
-                if (!File.Exists(text))
+                if (!File.Exists(fileName))
                 {
-                    encoder = GetEncoder(ImageFormat.Jpeg);
-                    long num = Instance.long_Save_CashQuality;
-                    EncoderParameter encoderParameter = new EncoderParameter(encoder3, num);
-                    encoderParameters2.Param[0] = encoderParameter;
+                    ImageCodecInfo encoder = GetEncoder(ImageFormat.Jpeg);
+                    encoderParameters.Param[0] = new EncoderParameter(Encoder.Quality, (long)Instance.long_Save_CashQuality);
                     // The save works on a clone, so the caller keeps ownership of img and disposes
                     // it itself.
                     Image image = (Image)img.Clone();
                     try
                     {
-                        image.Save(text + "_temp", encoder, encoderParameters2);
+                        image.Save(fileName + "_temp", encoder, encoderParameters);
                         // The cache name only appears after a complete save. A failed Save or Move
                         // is swallowed and can leave the "_temp" file behind, but never a partial
                         // file under the final name.
-                        File.Move(text + "_temp", text);
+                        File.Move(fileName + "_temp", fileName);
                     }
                     catch
                     {
@@ -357,8 +348,8 @@ public partial class MainForm : Form
     public void ClearingOfStack()
     {
         stackForNewAddedFiles.Clear();
-        bool flag = false;
-        while (!flag)
+        bool stopped = false;
+        while (!stopped)
         {
             Thread.Sleep(10);
             // Only true when the stack is empty and all eight worker flags are false. There is no
@@ -366,7 +357,7 @@ public partial class MainForm : Form
             // it polls every 10 ms.
             if (stackForNewAddedFiles.Count == 0 && !boolNewAddedFilesFactoryRunning_1 & !boolNewAddedFilesFactoryRunning_2 & !boolNewAddedFilesFactoryRunning_3 & !boolNewAddedFilesFactoryRunning_5 & !boolNewAddedFilesFactoryRunning_6 & !boolNewAddedFilesFactoryRunning_7 & !boolNewAddedFilesFactoryRunning_8 & !boolNewAddedFilesFactoryRunning_4)
             {
-                flag = true;
+                stopped = true;
             }
         }
     }
@@ -396,7 +387,6 @@ public partial class MainForm : Form
             linkLabel2.AutoSize = true;
             linkLabel2.Visible = true;
             bool_firstStart = true;
-            bool_firstStart = true;
             label4.Visible = true;
             label_FileName.Visible = true;
             progressBar1.Visible = true;
@@ -406,14 +396,14 @@ public partial class MainForm : Form
         }
         if (bool_firstStart)
         {
-            int num = Instance.intCountOfStackForForNewAddedFiles - Instance.stackForNewAddedFiles.Count;
-            label4.Text = Instance.GS("dlg_waiter_Readingfile") + " " + num + " " + Instance.GS("other_of") + " " + Instance.intCountOfStackForForNewAddedFiles;
+            int done = Instance.intCountOfStackForForNewAddedFiles - Instance.stackForNewAddedFiles.Count;
+            label4.Text = Instance.GS("dlg_waiter_Readingfile") + " " + done + " " + Instance.GS("other_of") + " " + Instance.intCountOfStackForForNewAddedFiles;
             // Maximum is set before Value, so the new value is checked against the current total.
             // The done count is the total queued minus what is still on the stack.
             progressBar1.Maximum = Instance.intCountOfStackForForNewAddedFiles;
-            progressBar1.Value = num;
+            progressBar1.Value = done;
             label_FileName.Text = Instance.GS("dlg_waiter_from") + " " + Instance.strForWaiterCurrentFileNameToAdd;
-            toolStripStatusLabel_NumberOfImages.Text = GS("str_AddingOfFile") + " " + strForWaiterCurrentFileNameToAdd + " " + GS("str_ToTheProgremDatabase") + " (" + num + "/" + intCountOfStackForForNewAddedFiles + ")";
+            toolStripStatusLabel_NumberOfImages.Text = GS("str_AddingOfFile") + " " + strForWaiterCurrentFileNameToAdd + " " + GS("str_ToTheProgremDatabase") + " (" + done + "/" + intCountOfStackForForNewAddedFiles + ")";
             // The import counts as finished when int_forstatus_N_stackForNewAddedFiles reaches 0.
             if (Instance.int_forstatus_N_stackForNewAddedFiles == 0)
             {
@@ -529,7 +519,6 @@ public partial class MainForm : Form
     {
         Instance.WriteLogFile1("ImportIsCompleted2");
         button8.Enabled = true;
-        button8.Enabled = true;
         numericUpDown1.Enabled = true;
         button9.Enabled = true;
         bool_firstStart2 = false;
@@ -588,34 +577,24 @@ public partial class MainForm : Form
     {
         if (!booltartCreationOfMosaicFactoryRunning3)
         {
-            int num = e.X - panel1.AutoScrollPosition.X;
-            int num2 = e.Y - panel1.AutoScrollPosition.Y;
+            int x = e.X - panel1.AutoScrollPosition.X;
+            int y = e.Y - panel1.AutoScrollPosition.Y;
             if (e.Button == MouseButtons.Left)
             {
                 numberOfSelectedImage1 = -1;
                 iSelectedImage = 0;
-                new Pen(Color.Red, 3f);
-                new Pen(Color.Red, 7f);
-                int num3 = 0;
-                int num4 = 0;
-                int num5 = 0;
-                int num6 = 0;
-                int width = panel1.Width;
-                int height = panel1.Height;
-                double num7 = Math.Pow(2.0, intLevels - 1);
                 for (int i = 0; i < arrayFirstLevelSCell2.Count; i++)
                 {
                     SCell2 sCell = (SCell2)arrayFirstLevelSCell2[i];
                     // Cell side = intLastLevelSizeForView * 2^(intLevels - level + 1). Example:
                     // with 8 and intLevels 3, a level-1 cell is 64 px and a level-3 cell is 16 px,
                     // so a level-1 cell with intXOfLevel 2 starts at x = 128.
-                    num6 = intLastLevelSizeForView * (int)Math.Pow(2.0, intLevels - sCell.level + 1);
-                    num5 = num6;
-                    num3 = sCell.intXOfLevel * num6;
-                    num4 = sCell.intYOfLevel * num6;
+                    int cellSide = intLastLevelSizeForView * (int)Math.Pow(2.0, intLevels - sCell.level + 1);
+                    int cellX = sCell.intXOfLevel * cellSide;
+                    int cellY = sCell.intYOfLevel * cellSide;
                     // The comparisons are strict, so a click exactly on a cell border selects
                     // nothing.
-                    if (num > num3 & num < num3 + num5 & num2 > num4 & num2 < num4 + num6)
+                    if (x > cellX & x < cellX + cellSide & y > cellY & y < cellY + cellSide)
                     {
                         // In a divided cell each child is tested on its own, and the hit child
                         // becomes the selection. The parent ends up unselected after the check
@@ -626,15 +605,10 @@ public partial class MainForm : Form
                             for (int j = 0; j < sCell.array_dividedidsof_blocks.Count; j++)
                             {
                                 SCell2 obj = SCellDict2[(int)sCell.array_dividedidsof_blocks[j]];
-                                int num8 = 0;
-                                int num9 = 0;
-                                int num10 = 0;
-                                int num11 = 0;
-                                num11 = intLastLevelSizeForView * (int)Math.Pow(2.0, intLevels - obj.level + 1);
-                                num10 = num11;
-                                num8 = obj.intXOfLevel * num11;
-                                num9 = obj.intYOfLevel * num11;
-                                if (num > num8 & num < num8 + num10 & num2 > num9 & num2 < num9 + num10)
+                                int childSide = intLastLevelSizeForView * (int)Math.Pow(2.0, intLevels - obj.level + 1);
+                                int childX = obj.intXOfLevel * childSide;
+                                int childY = obj.intYOfLevel * childSide;
+                                if (x > childX & x < childX + childSide & y > childY & y < childY + childSide)
                                 {
                                     obj.selected = 1;
                                     iSelectedImage = 1;
@@ -687,27 +661,21 @@ public partial class MainForm : Form
     private void panel2_Paint(object sender, PaintEventArgs e)
     {
         Rectangle rectangle = default(Rectangle);
-        bool flag = false;
-        int num = 0;
-        int num2 = 0;
-        int num3;
-        int num4 = (num3 = 0);
+        bool hasSelection = false;
         int width = panel2.Width;
         int height = panel2.Height;
-        double num5 = System.Math.Pow(2.0, intLevels - 1);
-        Size sizeOfManColage = default(Size);
-        // num6 is the pixel size of one size_ax/size_by unit. Example: SourceZoomFactor 2 and
+        // unitSize is the pixel size of one size_ax/size_by unit. Example: SourceZoomFactor 2 and
         // intLevels 3 give 8 px, so size_ax 100 gives an 800 px wide scroll area.
-        int num6 = SourceZoomFactor * (int)Math.Pow(2.0, intLevels - 1);
-        sizeOfManColage = new Size(size_ax * num6, size_by * num6);
+        int unitSize = SourceZoomFactor * (int)Math.Pow(2.0, intLevels - 1);
+        Size sizeOfManColage = new Size(size_ax * unitSize, size_by * unitSize);
         panel2.AutoScrollMargin = sizeOfManColage;
         panel2.AutoScrollMinSize = sizeOfManColage;
         using (SolidBrush whiteBrush = new SolidBrush(Color.FromArgb(255, 255, 255)))
         e.Graphics.FillRectangle(
-            whiteBrush, 0, 0, size_ax * num6, size_by * num6);
+            whiteBrush, 0, 0, size_ax * unitSize, size_by * unitSize);
         e.Graphics.DrawImage(imgForPreview_Navigator, 
             panel2.AutoScrollPosition.X, panel2.AutoScrollPosition.Y, 
-                size_ax * num6, size_by * num6);
+                size_ax * unitSize, size_by * unitSize);
         if (chackBoxShowBoxes.Checked)
         {
             for (int i = 0; i < arrayFirstLevelSCell2.Count; i++)
@@ -715,14 +683,13 @@ public partial class MainForm : Form
                 SCell2 sCell = (SCell2)arrayFirstLevelSCell2[i];
                 if (!booltartCreationOfMosaicFactoryRunning3)
                 {
-                    num4 = SourceZoomFactor * (int)Math.Pow(2.0, intLevels - sCell.level + 1);
-                    num3 = num4;
-                    num = sCell.intXOfLevel * num4;
-                    num2 = sCell.intYOfLevel * num4;
+                    int cellSide = SourceZoomFactor * (int)Math.Pow(2.0, intLevels - sCell.level + 1);
+                    int cellX = sCell.intXOfLevel * cellSide;
+                    int cellY = sCell.intYOfLevel * cellSide;
                     // Only cells that intersect the visible area, with a margin of one cell size,
                     // are drawn.
-                    if (num >= -panel2.AutoScrollPosition.X - num3 & num <= -panel2.AutoScrollPosition.X + width 
-                            & num2 >= -panel2.AutoScrollPosition.Y - num3 & num2 <= -panel2.AutoScrollPosition.Y + height)
+                    if (cellX >= -panel2.AutoScrollPosition.X - cellSide & cellX <= -panel2.AutoScrollPosition.X + width 
+                            & cellY >= -panel2.AutoScrollPosition.Y - cellSide & cellY <= -panel2.AutoScrollPosition.Y + height)
                     {
                         if (sCell.bool_isthisdvided_block)
                         {
@@ -730,60 +697,55 @@ public partial class MainForm : Form
                             for (int j = 0; j < sCell.array_dividedidsof_blocks.Count; j++)
                             {
                                 SCell2 obj = SCellDict2[(int)sCell.array_dividedidsof_blocks[j]];
-                                int num7 = 0;
-                                int num8 = 0;
-                                int num9 = 0;
-                                int num10 = 0;
-                                num10 = SourceZoomFactor * (int)Math.Pow(2.0, intLevels - obj.level + 1);
-                                num9 = num10;
-                                num7 = obj.intXOfLevel * num10;
-                                num8 = obj.intYOfLevel * num10;
+                                int childSide = SourceZoomFactor * (int)Math.Pow(2.0, intLevels - obj.level + 1);
+                                int childX = obj.intXOfLevel * childSide;
+                                int childY = obj.intYOfLevel * childSide;
                                 if (obj.selected == 1)
                                 {
                                     // The selected outline is only recorded here and drawn after
                                     // the loop, on top of the gray grid. If several cells are
                                     // selected, only the last one is kept.
-                                    flag = true;
+                                    hasSelection = true;
                                     rectangle = new Rectangle(
-                                        num7 + panel2.AutoScrollPosition.X - 1, 
-                                        num8 + panel2.AutoScrollPosition.Y - 1, 
-                                        num9 + 2, 
-                                        num9 + 2);
+                                        childX + panel2.AutoScrollPosition.X - 1, 
+                                        childY + panel2.AutoScrollPosition.Y - 1, 
+                                        childSide + 2, 
+                                        childSide + 2);
                                 }
                                 else
                                 {
                                     using (Pen grayPen = new Pen(Color.Gray, 1f))
                                     e.Graphics.DrawRectangle(
                                         grayPen, 
-                                        num7 + panel2.AutoScrollPosition.X, 
-                                        num8 + panel2.AutoScrollPosition.Y, 
-                                        num9, num9);
+                                        childX + panel2.AutoScrollPosition.X, 
+                                        childY + panel2.AutoScrollPosition.Y, 
+                                        childSide, childSide);
                                 }
                             }
                             allSCell2Fromcurrent.Clear();
                         }
                         else if (sCell.selected == 1)
                         {
-                            flag = true;
+                            hasSelection = true;
                             rectangle = new Rectangle(
-                                num + panel2.AutoScrollPosition.X - 1, 
-                                num2 + panel2.AutoScrollPosition.Y - 1, 
-                                num3 + 2, num3 + 2);
+                                cellX + panel2.AutoScrollPosition.X - 1, 
+                                cellY + panel2.AutoScrollPosition.Y - 1, 
+                                cellSide + 2, cellSide + 2);
                         }
                         else
                         {
                             using (Pen grayPen = new Pen(Color.Gray, 1f))
                             e.Graphics.DrawRectangle(grayPen, 
-                                num + panel2.AutoScrollPosition.X, 
-                                num2 + panel2.AutoScrollPosition.Y, 
-                                num3, num3);
+                                cellX + panel2.AutoScrollPosition.X, 
+                                cellY + panel2.AutoScrollPosition.Y, 
+                                cellSide, cellSide);
                         }
                     }
                 }
             }
         }
         // A red line inside a white line, drawn last so that no gray outline paints over it.
-        if (flag)
+        if (hasSelection)
         {
             using (Pen redPen = new Pen(Color.Red, 1f))
             e.Graphics.DrawRectangle(
@@ -803,41 +765,28 @@ public partial class MainForm : Form
     {
         if (!booltartCreationOfMosaicFactoryRunning3)
         {
-            int num = e.X - panel2.AutoScrollPosition.X;
-            int num2 = e.Y - panel2.AutoScrollPosition.Y;
+            int x = e.X - panel2.AutoScrollPosition.X;
+            int y = e.Y - panel2.AutoScrollPosition.Y;
             if (e.Button == MouseButtons.Left)
             {
                 numberOfSelectedImage1 = -1;
                 iSelectedImage = 0;
-                int num3 = 0;
-                int num4 = 0;
-                int num5 = 0;
-                int num6 = 0;
-                _ = panel2.Width;
-                _ = panel2.Height;
-                double num7 = Math.Pow(2.0, intLevels - 1);
                 for (int i = 0; i < arrayFirstLevelSCell2.Count; i++)
                 {
                     SCell2 sCell = (SCell2)arrayFirstLevelSCell2[i];
-                    num6 = SourceZoomFactor * (int)Math.Pow(2.0, intLevels - sCell.level + 1);
-                    num5 = num6;
-                    num3 = sCell.intXOfLevel * num6;
-                    num4 = sCell.intYOfLevel * num6;
+                    int cellSide = SourceZoomFactor * (int)Math.Pow(2.0, intLevels - sCell.level + 1);
+                    int cellX = sCell.intXOfLevel * cellSide;
+                    int cellY = sCell.intYOfLevel * cellSide;
                     if (sCell.bool_isthisdvided_block)
                     {
                         ArrayList allSCell2Fromcurrent = sCell.GetAllSCell2Fromcurrent(SCellDict2);
                         for (int j = 0; j < sCell.array_dividedidsof_blocks.Count; j++)
                         {
                             SCell2 obj = SCellDict2[(int)sCell.array_dividedidsof_blocks[j]];
-                            int num8 = 0;
-                            int num9 = 0;
-                            int num10 = 0;
-                            int num11 = 0;
-                            num11 = SourceZoomFactor * (int)Math.Pow(2.0, intLevels - obj.level + 1);
-                            num10 = num11;
-                            num8 = obj.intXOfLevel * num11;
-                            num9 = obj.intYOfLevel * num11;
-                            if (num > num8 & num < num8 + num10 & num2 > num9 & num2 < num9 + num10)
+                            int childSide = SourceZoomFactor * (int)Math.Pow(2.0, intLevels - obj.level + 1);
+                            int childX = obj.intXOfLevel * childSide;
+                            int childY = obj.intYOfLevel * childSide;
+                            if (x > childX & x < childX + childSide & y > childY & y < childY + childSide)
                             {
                                 obj.selected = 1;
                                 iSelectedImage = 1;
@@ -851,7 +800,7 @@ public partial class MainForm : Form
                         }
                         allSCell2Fromcurrent.Clear();
                     }
-                    else if (num > num3 & num < num3 + num5 & num2 > num4 & num2 < num4 + num6)
+                    else if (x > cellX & x < cellX + cellSide & y > cellY & y < cellY + cellSide)
                     {
                         sCell.selected = 1;
                         iSelectedImage = 1;
