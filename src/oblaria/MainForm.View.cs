@@ -15,21 +15,19 @@ namespace oblaria
 #region usedlineF
 private void panel3_Paint(object sender, System.Windows.Forms.PaintEventArgs e)
 {
-	if(((this.numberOfSelectedImage1 < 0) ? 0 : ((this.SCellDict2.ContainsKey ((int) this.numberOfSelectedImage1 )) ? 1 : 0)) != 0)
+	if (this.numberOfSelectedImage1 >= 0 && this.SCellDict2.ContainsKey(this.numberOfSelectedImage1))
 	{
-		SCell2 element = this.SCellDict2[(int) this.numberOfSelectedImage1 ];
+		SCell2 element = this.SCellDict2[this.numberOfSelectedImage1];
 		if (element.selected == 1) 
 		{
 			Rectangle highlightedImageRectangle = default(Rectangle);
-			// System metric 2 is the vertical scroll bar width. It and a 6 px margin are taken off
-			// so the grid fits beside the bar.
-			int width = this.panel3.Width - PlatformInvokeUSER32.GetSystemMetrics(2)  - 6;
-int widthScroll = PlatformInvokeUSER32.GetSystemMetrics(2) ;
+			// The vertical scroll bar's width and a 6 px margin are taken off so the grid fits
+			// beside the bar.
+			int width = this.panel3.Width - PlatformInvokeUSER32.GetSystemMetrics(PlatformInvokeUSER32.SM_CXVSCROLL) - 6;
 
 // The column count is the width over one cell plus its 3 px gap, floored and kept at least 1. With
 // a width of 300 and previews of 57, 300 / 60 gives 5 columns.
-double g_size1  = width / ((double) (this.int_sizeOfPreviews + 3));
-int g_size = ((int) (g_size1));
+int g_size = (int)(width / (double)(this.int_sizeOfPreviews + 3));
 if (g_size < 1) 
 {
 	g_size = 1;
@@ -62,7 +60,7 @@ for (int index1 = 0; index1 < ((element.array.Length / g_size) + g_size); index1
 				Bitmap bitmap = ((CellImage) this.cellImages_2x2Box[element.array[index3]]).GetBitmapWithTrans();
 				if (bitmap != null) 
 				{
-					e.Graphics.DrawImage((Image) bitmap, x, y, itemSize, itemSize);
+					e.Graphics.DrawImage(bitmap, x, y, itemSize, itemSize);
 					// The bitmap is disposed right after drawing and is not held past this paint.
 					bitmap.Dispose();
 				}
@@ -85,13 +83,12 @@ using (Pen whitePen = new Pen(Color.White, 3f)) e.Graphics.DrawRectangle(whitePe
 
 private void panel3_MouseDown(object sender, System.Windows.Forms.MouseEventArgs e)
 {
-	if(((this.numberOfSelectedImage1 < 0) ? 0 : ((this.SCellDict2.ContainsKey ((int) this.numberOfSelectedImage1 )) ? 1 : 0)) != 0)
+	if (this.numberOfSelectedImage1 >= 0 && this.SCellDict2.ContainsKey(this.numberOfSelectedImage1))
 	{
-		SCell2 element = this.SCellDict2[(int) this.numberOfSelectedImage1 ];
+		SCell2 element = this.SCellDict2[this.numberOfSelectedImage1];
 		if (element.selected == 1) 
 		{
-			int width = this.panel3.Width - PlatformInvokeUSER32.GetSystemMetrics(2)  - 6;
-int widthScroll = PlatformInvokeUSER32.GetSystemMetrics(2) ;
+			int width = this.panel3.Width - PlatformInvokeUSER32.GetSystemMetrics(PlatformInvokeUSER32.SM_CXVSCROLL) - 6;
 			// Subtracting the scroll position, which is zero or negative, turns the click into
 			// content coordinates. Any change to the grid geometry in panel3_Paint must be
 			// repeated here.
@@ -99,8 +96,7 @@ int widthScroll = PlatformInvokeUSER32.GetSystemMetrics(2) ;
 			int y = e.Y - this.panel3.AutoScrollPosition.Y;
 			if (e.Button == System.Windows.Forms.MouseButtons.Left)
 			{
-				double g_size1  = width / ((double) (this.int_sizeOfPreviews + 3));
-int g_size = ((int) (g_size1));
+				int g_size = (int)(width / (double)(this.int_sizeOfPreviews + 3));
 if (g_size < 1) 
 {
 	g_size = 1;
@@ -129,19 +125,17 @@ if (this.id_of_selected_block_of_first_level >= 0)
 
 for(int ii=0; ii < this.arrayFirstLevelSCell2.Count; ii++)
 {
-	SCell2 a1 = (SCell2) this.arrayFirstLevelSCell2[ii];
-if (a1.id == this.id_of_selected_block_of_first_level )
+	SCell2 firstLevelCell = (SCell2) this.arrayFirstLevelSCell2[ii];
+if (firstLevelCell.id == this.id_of_selected_block_of_first_level )
 {
-int size_of_block_1stLevel1 = this.intLastLevelSizeForView * ((int) System.Math.Pow(2.0, (double) (this.intLevels - a1.level + 1)));
-
 	// The cached images of the selected first-level block are deleted at every tile size so they
 	// are rebuilt with the new tile. A delete that fails is ignored.
-	string str1 = GetCurrentApplicationDataFolder_TEMP() + "\\128_devided_" + a1.id.ToString() + ".png";
-	string str2 = GetCurrentApplicationDataFolder_TEMP() + "\\64_devided_" + a1.id.ToString() + ".png";
-	string str3 = GetCurrentApplicationDataFolder_TEMP() + "\\32_devided_" + a1.id.ToString() + ".png";
-	string str4 = GetCurrentApplicationDataFolder_TEMP() + "\\16_devided_" + a1.id.ToString() + ".png";
-	string str5 = GetCurrentApplicationDataFolder_TEMP() + "\\8_devided_" + a1.id.ToString() + ".png";
-	string str6 = GetCurrentApplicationDataFolder_TEMP() + "\\4_devided_" + a1.id.ToString() + ".png";
+	string str1 = GetCurrentApplicationDataFolder_TEMP() + "\\128_devided_" + firstLevelCell.id.ToString() + ".png";
+	string str2 = GetCurrentApplicationDataFolder_TEMP() + "\\64_devided_" + firstLevelCell.id.ToString() + ".png";
+	string str3 = GetCurrentApplicationDataFolder_TEMP() + "\\32_devided_" + firstLevelCell.id.ToString() + ".png";
+	string str4 = GetCurrentApplicationDataFolder_TEMP() + "\\16_devided_" + firstLevelCell.id.ToString() + ".png";
+	string str5 = GetCurrentApplicationDataFolder_TEMP() + "\\8_devided_" + firstLevelCell.id.ToString() + ".png";
+	string str6 = GetCurrentApplicationDataFolder_TEMP() + "\\4_devided_" + firstLevelCell.id.ToString() + ".png";
 									if (File.Exists(str1)) 
 									{
 										try
@@ -755,62 +749,61 @@ private void button12_Click(object sender, System.EventArgs e)
 /// </summary>
 public Bitmap GetBitmapMaxQ(ref int q_intLastLevelSizeForView)
 {
-Rectangle rectangle1 = new Rectangle(0, 0, this.panel1.Width, this.panel1.Height);
-		int num1 = q_intLastLevelSizeForView * ((int) Math.Pow(2.0, (double) (intLevels - 1)));
-int num2 = q_intLastLevelSizeForView;
-		bool flag1 = false;
-		Bitmap bitmap1 = new Bitmap(1, 1);
-		bool flag2 = false;
-		while (!flag1) 
+		int unitSize = q_intLastLevelSizeForView * ((int) Math.Pow(2.0, (double) (intLevels - 1)));
+int tileSize = q_intLastLevelSizeForView;
+		bool allocated = false;
+		Bitmap bitmap = new Bitmap(1, 1);
+		bool allocationFailed = false;
+		while (!allocated) 
 		{
 			
 			 try 
 			        {
-// The full size is size_ax by size_by units of num2 * 2^(intLevels-1) px. With num2 16 and
-// intLevels 3, a unit is 64 px.
-num1 = num2 * ((int) Math.Pow(2.0, (double) (intLevels - 1)));
-					bitmap1 = new Bitmap(size_ax * num1, size_by * num1);
+// The full size is size_ax by size_by units of tileSize * 2^(intLevels-1) px. With tileSize 16
+// and intLevels 3, a unit is 64 px.
+unitSize = tileSize * ((int) Math.Pow(2.0, (double) (intLevels - 1)));
+					bitmap = new Bitmap(size_ax * unitSize, size_by * unitSize);
 
 
-		            // After a failure, a margin is taken below the first size that worked: num2 -
-		            // num2 / 5, at least 2. With num2 20 that gives 16. The num2 / 4 bitmap is
-		            // replaced at once.
-		            if (flag2) 
+		            // After a failure, a margin is taken below the first size that worked:
+		            // tileSize - tileSize / 5, at least 2. With tileSize 20 that gives 16. The
+		            // tileSize / 4 bitmap is replaced at once.
+		            if (allocationFailed) 
 		            {
-				int num3 = num2 - ((int) (num2 / 4f));
-				if (num3 < 2) 
+				int smallerTileSize = tileSize - ((int) (tileSize / 4f));
+				if (smallerTileSize < 2) 
 				{
-					num3 = 2;
+					smallerTileSize = 2;
 				}
-				if (bitmap1 != null) 
+				if (bitmap != null) 
 				{
-					bitmap1.Dispose();
+					bitmap.Dispose();
 				}
-				num1 = num3 * ((int) Math.Pow(2.0, (double) (intLevels - 1)));
-				bitmap1 = new Bitmap(size_ax * num1, size_by * num1);
-				    num3 = num2 - ((int) (num2 / 5f));
-				    if (num3 < 2) 
+				unitSize = smallerTileSize * ((int) Math.Pow(2.0, (double) (intLevels - 1)));
+				bitmap = new Bitmap(size_ax * unitSize, size_by * unitSize);
+				    smallerTileSize = tileSize - ((int) (tileSize / 5f));
+				    if (smallerTileSize < 2) 
 				    {
-					num3 = 2;
+					smallerTileSize = 2;
 				    }
-				    if (bitmap1 != null) 
+				    if (bitmap != null) 
 				    {
-					bitmap1.Dispose();
+					bitmap.Dispose();
 				    }
-				    num1 = num3 * ((int) Math.Pow(2.0, (double) (intLevels - 1)));
-				    bitmap1 = new Bitmap(size_ax * num1, size_by * num1);
-				    q_intLastLevelSizeForView = num3;
+				    unitSize = smallerTileSize * ((int) Math.Pow(2.0, (double) (intLevels - 1)));
+				    bitmap = new Bitmap(size_ax * unitSize, size_by * unitSize);
+				    q_intLastLevelSizeForView = smallerTileSize;
 			   }
-					flag1 = true;    
+					allocated = true;    
 			        }
 			        catch 
 			        {
-		            flag2 = true;
-		            num2--;
+		            allocationFailed = true;
+		            tileSize--;
 			        }
 		}
 
-return bitmap1;
+return bitmap;
 }
 private void bSave_Click(object sender, System.EventArgs e)
 {
