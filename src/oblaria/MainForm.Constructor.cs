@@ -243,7 +243,7 @@ namespace oblaria
       label_FileName.Visible = false;
       progressBar1.Visible = false;
 
-      // Instance is assigned before init0 runs and again at 266.
+      // Instance is assigned before init0 runs and again after the mutex is created.
       Instance = this;
 
 
@@ -539,7 +539,7 @@ namespace oblaria
       bool_CIvariants_R180 = StringToBool(iniFileWorker_Options.ReadValue("AdditionalOptions", "bool_CIvariants_R180"));
 
 
-      // Each colour component must lie between 0 and 255, or Color.FromArgb at 744 throws
+      // Each colour component must lie between 0 and 255, or Color.FromArgb below throws
       // ArgumentException. Text that does not parse gives 0.
       if (str8.Length > 0)
       {
@@ -729,8 +729,8 @@ namespace oblaria
       }
       // intLevelOfColorization runs from 0 to 255, and the percentage is truncated. For example
       // 128 / 255 × 100 = 50.19, which shows as "50%", and 255 shows as "100%".
-      int doubleResult0 = (int)((intLevelOfColorization / 255.0) * 100.0);
-      this.label_overlayPercent.Text = (doubleResult0).ToString() + "%";
+      int percent = (int)((intLevelOfColorization / 255.0) * 100.0);
+      this.label_overlayPercent.Text = percent.ToString() + "%";
       this.colorSlider1.Value = intLevelOfColorization;
       this.bool_flag_IsToUpdateLabelsColorOverlay = true;
       UpdateOverlayTypeLabels();
@@ -888,13 +888,13 @@ namespace oblaria
       tabPage5.Text = GS("tabPage5");
       this.button13.Text = GS("NEXT");
       this.button15.Text = GS("NEXT");
-      this.button18.Text = GS("NEXT"); ;
-      this.button17.Text = GS("NEXT"); ;
+      this.button18.Text = GS("NEXT");
+      this.button17.Text = GS("NEXT");
 
       this.button14.Text = GS("PREV");
       this.button16.Text = GS("PREV");
-      this.button19.Text = GS("PREV"); ;
-      this.button20.Text = GS("PREV"); ;
+      this.button19.Text = GS("PREV");
+      this.button20.Text = GS("PREV");
       this.button21.Text = GS("PREV");
 
 

@@ -1,4 +1,3 @@
-using oblaria;
 using classa;
 using System;
 using System.Collections;

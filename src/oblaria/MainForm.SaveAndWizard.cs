@@ -690,21 +690,21 @@ namespace oblaria
                                 this.intAutoUpdateWeek = currentweek;
                                 iniFileWorker_Options.IniWriteValue("NumberOfRun", "AutoUpdateWeek", String.Format("{0}", this.intAutoUpdateWeek));
 
-                                UpdateHistoryInformation repershistr = new UpdateHistoryInformation("", "", "", "", "", "");
-                                string tempvariable = Instance.GetUpdateXML();
+                                UpdateHistoryInformation updateInformation = new UpdateHistoryInformation("", "", "", "", "", "");
+                                string updateXml = Instance.GetUpdateXML();
 
                                 // An empty response sets the offered version to the running one,
                                 // so no dialog appears.
-                                if (tempvariable.Length > 0)
+                                if (updateXml.Length > 0)
                                 {
-                                    repershistr = new UpdateHistoryInformation(tempvariable);
+                                    updateInformation = new UpdateHistoryInformation(updateXml);
                                 }
                                 else
                                 {
-                                    repershistr.strVersionForAutomaticUpdate = Instance.AssemblyVersion;
-                                    repershistr.strRealVersionNow = "-";
+                                    updateInformation.strVersionForAutomaticUpdate = Instance.AssemblyVersion;
+                                    updateInformation.strRealVersionNow = "-";
                                 }
-                                if (GetBuildIdFromString(repershistr.strVersionForAutomaticUpdate) > GetBuildIdFromString(Instance.AssemblyVersion))
+                                if (GetBuildIdFromString(updateInformation.strVersionForAutomaticUpdate) > GetBuildIdFromString(Instance.AssemblyVersion))
                                 {
                                     this.ShowUpdateDialog();
                                 }
@@ -796,18 +796,18 @@ namespace oblaria
                 this.strBaseFolderOther = dlg.label_SelectedFolder.Text;
                 backColor = Color.FromArgb(intBackColor_R, intBackColor_G, intBackColor_B);
                 SaveIniParams();
-                bool templIntBackColorR = false;
+                bool isBaseFolderChanged = false;
                 // A change of the custom folder counts only while the default folder is not
                 // selected.
                 if (tempIsBaseFolderSelectedByDefault != IsBaseFolderSelectedByDefault)
                 {
-                    templIntBackColorR = true;
+                    isBaseFolderChanged = true;
                 }
                 if (!IsBaseFolderSelectedByDefault && tempstrBaseFolderOther != strBaseFolderOther)
                 {
-                    templIntBackColorR = true;
+                    isBaseFolderChanged = true;
                 }
-                if (templIntBackColorR)
+                if (isBaseFolderChanged)
                 {
                     // Blocks the UI thread until the cleared queue is empty and all eight add-file
                     // workers have stopped. The reset below starts only after that.
@@ -902,8 +902,8 @@ namespace oblaria
         {
             get
             {
-                string tempstringr = System.Reflection.Assembly.GetExecutingAssembly().GetName().Version.ToString();
-                return tempstringr.Substring(0, tempstringr.LastIndexOf('.'));
+                string version = System.Reflection.Assembly.GetExecutingAssembly().GetName().Version.ToString();
+                return version.Substring(0, version.LastIndexOf('.'));
             }
         }
 

@@ -792,7 +792,7 @@ namespace oblaria
                     tr1.int_TransparentLevel = Instance.intLevelOfColorization;
 
 
-                    return (Bitmap)tr1.CreateImageAfterTransparentFilter1((Bitmap)overlayOrig);
+                    return (Bitmap)tr1.CreateImageAfterTransparentFilter1(overlayOrig);
                 
             }
                 #endregion Перекладка непрозрачного изображения за размытым
