@@ -276,7 +276,6 @@ namespace oblaria
       ulSetToolStripStatusLabelDelegate = new SetUlToolStripStatusLabelDelegate(SetToolStripStatusLabelText);     // ответственна за статус бар снизу программы
       ulSetToolStripStatusLabelDelegate2 = new SetUlToolStripStatusLabelDelegate2(SetToolStripStatusLabelText2);
       ulSetToolStripStatusLabelWithBarDelegate = new SetUlToolStripStatusLabelWithBarDelegate(SetToolStripStatusLabelWithBarText);
-      ulSetToolStripStatusLabelWithBarDelegate = new SetUlToolStripStatusLabelWithBarDelegate(SetToolStripStatusLabelWithBarText);
       ulSetToolStripStatusLabelImageDelegate = new SetUlToolStripStatusLabelImageDelegate(SetToolStripStatusLabelImageText);
       ulSetSSDelegate = new SetUlSSDelegate(UpdateStatusStrip_Safe);
 
@@ -284,7 +283,6 @@ namespace oblaria
 
       ulSetFormDelegate = new SetUlFormDelegate(SetFormText);
 
-      ulSetToolStrEnableDelegate = new SetToolStripEnableDelegate(SetToolStripEnable);
       ulSetToolStrEnableDelegate = new SetToolStripEnableDelegate(SetToolStripEnable);
       ulSetPictureBoxDelegate = new SetUlPictureBoxDelegate(SetPictureBoxText);
 

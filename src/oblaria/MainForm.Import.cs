@@ -216,7 +216,6 @@ namespace oblaria
                 "|TIF " + GS("str_File") + "(*.tif)|*.tif" +
                 "|PNG " + GS("str_File") + "(*.png)|*.png";
             openFileDialog1.ShowHelp = true;
-            openFileDialog1.ShowHelp = true;
             if (openFileDialog1.ShowDialog() == DialogResult.OK)
             {
                 string previousImageName = strImageName, previousSourceImage = global_strLastOpenedSourceImage;

@@ -492,7 +492,6 @@ namespace oblaria
             if (!this.is1MasterImageLoaded)
             {
                 this.button13.Enabled = false;
-                this.button13.Enabled = false;
                 if (this.tabControl1.TabPages.Contains(tabPage2))
                 {
                     this.tabControl1.TabPages.Remove(tabPage2);

@@ -34,7 +34,7 @@ namespace oblaria
 	    
 	    public int minimumwidth;
 	    public double currentraznost =-1;
-	    public int idSCell1,idSCell2,idSCell3,idSCell4;
+	    public int idChild1,idChild2,idChild3,idChild4;
 	    private int FatherLevel;
 	    private double raznost_all;
 	    public Bitmap bmpCurrentBlockSRC; public Bitmap bmpBlockWithMosaic;
@@ -44,7 +44,7 @@ namespace oblaria
 	    public SCell2(SCell1 scell) {
 	        this.src_x = scell.src_x; this.src_y = scell.src_y;  this.src_w = scell.src_w;  this.src_h = scell.src_h;
 	        // All four children c1 to c4 must be non-null, or this line throws.
-	        this.idSCell1 = scell.c1.id; this.idSCell2 = scell.c2.id; this.idSCell3 = scell.c3.id; this.idSCell4 = scell.c4.id;
+	        this.idChild1 = scell.c1.id; this.idChild2 = scell.c2.id; this.idChild3 = scell.c3.id; this.idChild4 = scell.c4.id;
 	        this.fatherid = scell.fatherid;
 	        this.id = scell.id; 
 	        this.currentraznost = scell.currentraznost;
@@ -79,10 +79,10 @@ namespace oblaria
 	    	if (currentid > 0 && dict.ContainsKey(currentid)) {
                 SCell2 cs = dict[currentid];
                 arraylist.Add(cs);
-	    		arraylist = GetAllSCellFromCurrent(dict, cs.idSCell1, arraylist);
-		    	arraylist = GetAllSCellFromCurrent(dict, cs.idSCell2, arraylist);
-		    	arraylist = GetAllSCellFromCurrent(dict, cs.idSCell3, arraylist);
-		    	arraylist = GetAllSCellFromCurrent(dict, cs.idSCell4, arraylist);   
+	    		arraylist = GetAllSCellFromCurrent(dict, cs.idChild1, arraylist);
+		    	arraylist = GetAllSCellFromCurrent(dict, cs.idChild2, arraylist);
+		    	arraylist = GetAllSCellFromCurrent(dict, cs.idChild3, arraylist);
+		    	arraylist = GetAllSCellFromCurrent(dict, cs.idChild4, arraylist);   
 	    	}
 	    	return arraylist;
 	    }
