@@ -103,7 +103,7 @@ namespace oblaria
         public string fullname;
         public double dec_min;
         public int id;
-        public int ii;
+        public int libraryIndex;
         public CellImage CurrentCellImage;
 
         public MasterImagePixel(string fullname)
@@ -114,11 +114,11 @@ namespace oblaria
 
     public class classFormaxraznost
     {
-        public double r1;
+        public double maxRaznost;
 
-        public classFormaxraznost(double r1)
+        public classFormaxraznost(double maxRaznost)
         {
-            this.r1 = r1;
+            this.maxRaznost = maxRaznost;
         }
     }
 
@@ -141,7 +141,7 @@ namespace oblaria
     {
         public int Compare(object x, object y)
         {
-            return ((classFormaxraznost)y).r1.CompareTo(((classFormaxraznost)x).r1);
+            return ((classFormaxraznost)y).maxRaznost.CompareTo(((classFormaxraznost)x).maxRaznost);
         }
     }
 

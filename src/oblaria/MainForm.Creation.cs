@@ -224,7 +224,7 @@ namespace oblaria
 
 			Instance.WriteLogFile1("l7");
 
-			this.arrayofMaxRaznost[2] = ((classFormaxraznost)maxRaznostList[kx - 1]).r1;
+			this.arrayofMaxRaznost[2] = ((classFormaxraznost)maxRaznostList[kx - 1]).maxRaznost;
 
 			Instance.WriteLogFile1("l8");
 
@@ -270,7 +270,7 @@ namespace oblaria
 				// An empty level keeps arrayofMaxRaznost at 0 for that index.
 				if (levelMaxRaznostList.Count > 0)
 				{
-					this.arrayofMaxRaznost[level] = ((classFormaxraznost)levelMaxRaznostList[kx2 - 1]).r1;
+					this.arrayofMaxRaznost[level] = ((classFormaxraznost)levelMaxRaznostList[kx2 - 1]).maxRaznost;
 				}
   Instance.WriteLogFile1("w2");
 				for (itod = 0; itod < this.SourceBlocks.Count; itod++)
@@ -715,7 +715,7 @@ ac4, ac5, ac6, ac7, ac8, ac9,
 
                 ranked[i].id = ((CellImage)cellImages_2x2Box[i]).id;
                 ranked[i].CurrentCellImage = ((CellImage)cellImages_2x2Box[i]).ClonePik();
-                ranked[i].ii = i;
+                ranked[i].libraryIndex = i;
             }
 
             IComparer myComparer = new MyComparer();
@@ -724,7 +724,7 @@ ac4, ac5, ac6, ac7, ac8, ac9,
             {
                 if (itod < cellImages_2x2Box.Count)
                 {
-                    ids[itod] = ranked[itod].ii;
+                    ids[itod] = ranked[itod].libraryIndex;
                 }
                 else
                 {
