@@ -760,29 +760,15 @@ namespace oblaria
         /// Blends an overlay onto a cell background. Type and level are read from the static
         /// Instance, not from the form this is called on. Type 1 applies transparency to the
         /// overlay alone. Type 2 soft-lights background and overlay, then applies transparency. Any
-        /// other type returns bmp_BackgroundBitmap itself. bmp_BackgroundBitmap must not be null,
-        /// because its size is read first.
+        /// other type returns bmp_BackgroundBitmap itself.
         /// </summary>
         public Bitmap GetCurrentCellImageWithColorization(Bitmap bmp_BackgroundBitmap, Bitmap overlayOrig)
         {
-            int realSize_x = bmp_BackgroundBitmap.Width;
-            int realSize_y = bmp_BackgroundBitmap.Height;
-            Bitmap bmp_tempResult = new Bitmap(realSize_x, realSize_y);
-
-            Graphics graphix_ = Graphics.FromImage(bmp_tempResult);
-
-            Rectangle srcRect_ = new Rectangle(0, 0, realSize_x, realSize_y);
-            Rectangle dstRect_ = new Rectangle(0, 0, realSize_x, realSize_y);
-
-            graphix_.DrawImage(bmp_BackgroundBitmap, srcRect_, dstRect_, GraphicsUnit.Pixel);
-            graphix_.Dispose();
-            bmp_tempResult.Dispose();
-
             #region Наложения и способы наложения
 
                 #region Перекладка непрозрачного изображения за размытым
-            // The type 1 result is built from overlayOrig only; the background drawn above does
-            // not enter the returned image.
+            // The type 1 result is built from overlayOrig only; the background does not enter the
+            // returned image.
             if (Instance.intTypeOfColorization == 1)
             {
                 
