@@ -353,12 +353,12 @@ namespace oblaria
       // Each numeric setting follows one pattern. An empty value keeps the field initializer, and
       // a value that does not parse takes the catch fallback, which can differ from it. Here an
       // empty value keeps 95 and unparseable text gives 90.
-      string st2 = iniFileWorker_Options.ReadValue("BaseOfImages", "intOutputJPEGQuality");
-      if (st2.Length > 0)
+      string strOutputJPEGQuality = iniFileWorker_Options.ReadValue("BaseOfImages", "intOutputJPEGQuality");
+      if (strOutputJPEGQuality.Length > 0)
       {
         try
         {
-          intOutputJPEGQuality = int.Parse(st2);
+          intOutputJPEGQuality = int.Parse(strOutputJPEGQuality);
         }
         catch
         {
@@ -367,12 +367,12 @@ namespace oblaria
       }
 
       // An empty value keeps 85, and unparseable text gives 90.
-      string st7 = iniFileWorker_Options.ReadValue("BaseOfImages", "long_Save_CashQuality");
-      if (st7.Length > 0)
+      string strCashQuality = iniFileWorker_Options.ReadValue("BaseOfImages", "long_Save_CashQuality");
+      if (strCashQuality.Length > 0)
       {
         try
         {
-          long_Save_CashQuality = int.Parse(st7);
+          long_Save_CashQuality = int.Parse(strCashQuality);
         }
         catch
         {
@@ -387,10 +387,10 @@ namespace oblaria
       global_strLastSelectedFolder = iniFileWorker_Options.ReadValue("LastOpenedFolder", "Value").Trim();
       global_strLastSelectedFolderForExport = iniFileWorker_Options.ReadValue("LastSelectedFolderForExport", "Value").Trim();
 
-      string st3 = iniFileWorker_Options.ReadValue("Options", "strWindowGeometry");
-      if (st3.Length != 0)
+      string strGeometry = iniFileWorker_Options.ReadValue("Options", "strWindowGeometry");
+      if (strGeometry.Length != 0)
       {
-        GeometryFromString(st3, this);
+        GeometryFromString(strGeometry, this);
       }
 
       boolAddWatermarkCheckboxView = StringToBool(iniFileWorker_Options.ReadValue("Options", "AddWatermarkCheckboxView"));
@@ -527,9 +527,9 @@ namespace oblaria
 
       isDeleteDubles = StringToBool(iniFileWorker_Options.ReadValue("AdditionalOptions", "isDeleteDubles"));
 
-      string str8 = iniFileWorker_Options.ReadValue("AdditionalOptions", "intBackColor_R");
-      string str9 = iniFileWorker_Options.ReadValue("AdditionalOptions", "intBackColor_G");
-      string str10 = iniFileWorker_Options.ReadValue("AdditionalOptions", "intBackColor_B");
+      string strBackColorR = iniFileWorker_Options.ReadValue("AdditionalOptions", "intBackColor_R");
+      string strBackColorG = iniFileWorker_Options.ReadValue("AdditionalOptions", "intBackColor_G");
+      string strBackColorB = iniFileWorker_Options.ReadValue("AdditionalOptions", "intBackColor_B");
       bool_CIvariants_Originals = StringToBool(iniFileWorker_Options.ReadValue("AdditionalOptions", "bool_CIvariants_Originals"));
       bool_CIvariants_Mirror = StringToBool(iniFileWorker_Options.ReadValue("AdditionalOptions", "bool_CIvariants_Mirror"));
       bool_CIvariants_R90 = StringToBool(iniFileWorker_Options.ReadValue("AdditionalOptions", "bool_CIvariants_R90"));
@@ -539,33 +539,33 @@ namespace oblaria
 
       // Each colour component must lie between 0 and 255, or Color.FromArgb below throws
       // ArgumentException. Text that does not parse gives 0.
-      if (str8.Length > 0)
+      if (strBackColorR.Length > 0)
       {
         try
         {
-          intBackColor_R = int.Parse(str8);
+          intBackColor_R = int.Parse(strBackColorR);
         }
         catch
         {
           intBackColor_R = 0;
         }
       }
-      if (str9.Length > 0)
+      if (strBackColorG.Length > 0)
       {
         try
         {
-          intBackColor_G = int.Parse(str9);
+          intBackColor_G = int.Parse(strBackColorG);
         }
         catch
         {
           intBackColor_G = 0;
         }
       }
-      if (str10.Length > 0)
+      if (strBackColorB.Length > 0)
       {
         try
         {
-          intBackColor_B = int.Parse(str10);
+          intBackColor_B = int.Parse(strBackColorB);
         }
         catch
         {
@@ -573,24 +573,24 @@ namespace oblaria
         }
       }
       //---------------------------------------------
-      string str12 = iniFileWorker_Options.ReadValue("AdditionalOptions", "levelonly");
-      if (str12.Length > 0)
+      string strLevelOnly = iniFileWorker_Options.ReadValue("AdditionalOptions", "levelonly");
+      if (strLevelOnly.Length > 0)
       {
         try
         {
-          levelonly = int.Parse(str12);
+          levelonly = int.Parse(strLevelOnly);
         }
         catch
         {
           levelonly = 0;
         }
       }
-      string str1 = iniFileWorker_Options.ReadValue("AdditionalOptions", "intTypeOfAreasIncluded");
-      if (str1.Length > 0)
+      string strTypeOfAreasIncluded = iniFileWorker_Options.ReadValue("AdditionalOptions", "intTypeOfAreasIncluded");
+      if (strTypeOfAreasIncluded.Length > 0)
       {
         try
         {
-          intTypeOfAreasIncluded = int.Parse(str1);
+          intTypeOfAreasIncluded = int.Parse(strTypeOfAreasIncluded);
         }
         catch
         {
@@ -601,24 +601,24 @@ namespace oblaria
       // fallback 1.
       this.initAreas();
       //-----------------------------------------------
-      string str13 = iniFileWorker_Options.ReadValue("AdditionalOptions", "s3");
-      if (str13.Length > 0)
+      string strS3 = iniFileWorker_Options.ReadValue("AdditionalOptions", "s3");
+      if (strS3.Length > 0)
       {
         try
         {
-          s3 = int.Parse(str13);
+          s3 = int.Parse(strS3);
         }
         catch
         {
 
         }
       }
-      string st13 = iniFileWorker_Options.ReadValue("AdditionalOptions", "s2");
-      if (st13.Length > 0)
+      string strS2 = iniFileWorker_Options.ReadValue("AdditionalOptions", "s2");
+      if (strS2.Length > 0)
       {
         try
         {
-          s2 = int.Parse(st13);
+          s2 = int.Parse(strS2);
         }
         catch
         {
@@ -626,25 +626,25 @@ namespace oblaria
         }
       }
 
-      string str15 = iniFileWorker_Options.ReadValue("AdditionalOptions", "Radius");
-      if (str15.Length > 0)
+      string strRadius = iniFileWorker_Options.ReadValue("AdditionalOptions", "Radius");
+      if (strRadius.Length > 0)
       {
         try
         {
-          intRadiusOfDuplicates = int.Parse(str15);
+          intRadiusOfDuplicates = int.Parse(strRadius);
         }
         catch
         {
           intRadiusOfDuplicates = 2;
         }
       }
-      string str17 = iniFileWorker_Options.ReadValue("AdditionalOptions", "doubleCorrectionOfFirstLevel");
-      if (str17.Length > 0)
+      string strCorrectionOfFirstLevel = iniFileWorker_Options.ReadValue("AdditionalOptions", "doubleCorrectionOfFirstLevel");
+      if (strCorrectionOfFirstLevel.Length > 0)
       {
         int ReadingResult = 1250;
         try
         {
-          ReadingResult = int.Parse(str17);
+          ReadingResult = int.Parse(strCorrectionOfFirstLevel);
         }
         catch
         {
@@ -674,12 +674,12 @@ namespace oblaria
       }
 
       // An empty value keeps the initial -2, and unparseable text also gives -2.
-      string str18 = iniFileWorker_Options.ReadValue("NumberOfRun", "AutoUpdateWeek");
-      if (str18.Length > 0)
+      string strAutoUpdateWeek = iniFileWorker_Options.ReadValue("NumberOfRun", "AutoUpdateWeek");
+      if (strAutoUpdateWeek.Length > 0)
       {
         try
         {
-          intAutoUpdateWeek = int.Parse(str18);
+          intAutoUpdateWeek = int.Parse(strAutoUpdateWeek);
         }
         catch
         {
@@ -737,14 +737,14 @@ namespace oblaria
       global_strLastOpenedFolderWithSourceImages = iniFileWorker_Options.ReadValue("LastOpenedFolderWithSourceImages", "Value").Trim();
       global_strLastOpenedSourceImage = iniFileWorker_Options.ReadValue("LastOpenedSourceImage", "Value").Trim();
       global_LastOpenedImagesFolder = iniFileWorker_Options.ReadValue("LastOpenedImagesFolder", "Value").Trim();
-      string szResult19 = iniFileWorker_Options.ReadValue("Others", "intMasterImageSizeInCells");
-      string szResult20 = iniFileWorker_Options.ReadValue("Others", "intLevels");
+      string strMasterImageSizeInCells = iniFileWorker_Options.ReadValue("Others", "intMasterImageSizeInCells");
+      string strLevels = iniFileWorker_Options.ReadValue("Others", "intLevels");
       //-------------------------
-      if (szResult19.Length > 0)
+      if (strMasterImageSizeInCells.Length > 0)
       {
         try
         {
-          intMasterImageSizeInCells = int.Parse(szResult19);
+          intMasterImageSizeInCells = int.Parse(strMasterImageSizeInCells);
         }
         catch
         {
@@ -757,11 +757,11 @@ namespace oblaria
         intMasterImageSizeInCells = 10;
       }
       //-------------------------
-      if (szResult20.Length > 0)
+      if (strLevels.Length > 0)
       {
         try
         {
-          intLevels = int.Parse(szResult20);
+          intLevels = int.Parse(strLevels);
         }
         catch
         {
@@ -774,12 +774,12 @@ namespace oblaria
         intLevels = 1;
       }
       //-------------------------
-      string szResult21 = iniFileWorker_Options.ReadValue("MinBase", "Value");
-      if (szResult21.Length > 0)
+      string strMinBase = iniFileWorker_Options.ReadValue("MinBase", "Value");
+      if (strMinBase.Length > 0)
       {
         try
         {
-          max150 = int.Parse(szResult21);
+          max150 = int.Parse(strMinBase);
         }
         catch
         {
