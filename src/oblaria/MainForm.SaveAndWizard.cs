@@ -205,16 +205,16 @@ namespace oblaria
                                 // 2 and 10 px at level 3, so index 5 at level 3 starts 50 px in.
                                 if (intTypeOfColorization != 0)
                                 {
-                                    float pixels_on_screen_width = (float)srcRect_Of_BaseBlock_OfOriginal.Width / (float)size_ax;
-                                    float pixels_on_screen_height = (float)srcRect_Of_BaseBlock_OfOriginal.Height / (float)size_by;
+                                    float pixels_on_screen_width = (float)srcRect_Of_BaseBlock_OfOriginal.Width / size_ax;
+                                    float pixels_on_screen_height = (float)srcRect_Of_BaseBlock_OfOriginal.Height / size_by;
 
-                                    float power_of_2_x = (float)Math.Pow(2, ((float)cur_SCell2.level - 2));
+                                    float power_of_2_x = (float)Math.Pow(2, cur_SCell2.level - 2);
 
-                                    pixels_on_screen_width = (float)pixels_on_screen_width / (float)power_of_2_x;
-                                    pixels_on_screen_height = (float)pixels_on_screen_height / (float)power_of_2_x;
+                                    pixels_on_screen_width = pixels_on_screen_width / power_of_2_x;
+                                    pixels_on_screen_height = pixels_on_screen_height / power_of_2_x;
                                     Instance.WriteLogFile1("e_8");
-                                    int addcurrentx = (int)((float)(cur_SCell2.intXOfLevel * pixels_on_screen_width));
-                                    int addcurrenty = (int)((float)(cur_SCell2.intYOfLevel * pixels_on_screen_height));
+                                    int addcurrentx = (int)(cur_SCell2.intXOfLevel * pixels_on_screen_width);
+                                    int addcurrenty = (int)(cur_SCell2.intYOfLevel * pixels_on_screen_height);
 
                                     Rectangle srcRect_Of_CurrentBlock = new Rectangle(srcRect_Of_BaseBlock_OfOriginal.Left + addcurrentx, srcRect_Of_BaseBlock_OfOriginal.Top + addcurrenty, (int)pixels_on_screen_width, (int)pixels_on_screen_height); // Прямоугольник - источник
                                     Rectangle desRect_Of_CurrentBlock = new Rectangle(0, 0, newimage.Width, newimage.Height);
@@ -335,6 +335,7 @@ namespace oblaria
             // 5 and ChackPrevNext keeps button21 disabled.
             boolStartSavingOfMosaicFactoryRunning = false;
         }
+        #endregion
 
         /// <summary>
         /// Tags map to wizard pages 1-5. NEXT5 stays on page 5 and PREV2 goes to page 1.
@@ -1016,5 +1017,4 @@ namespace oblaria
             return currentsize * currentsize;
         }
     }
-    #endregion
 }
