@@ -95,7 +95,7 @@ namespace oblaria.Tests
             Assert.Equal(main.imgForPreview_Navigator.Width * main.size_by, main.imgForPreview_Navigator.Height * main.size_ax);
 
             Panel panel3 = Get<Panel>(main, "panel3");
-            int width = OnUi(() => panel3.Width) - evlalin.PlatformInvokeUSER32.GetSystemMetrics(2) - 6;
+            int width = OnUi(() => panel3.Width) - evlalin.PlatformInvokeUSER32.GetSystemMetrics(evlalin.PlatformInvokeUSER32.SM_CXVSCROLL) - 6;
             int columns = Math.Max(1, (int)(width / 73.0));
             int itemSize = (width - columns * 3) / columns;
             string photo = ((CellImage)main.cellImages_2x2Box[first.newid]).MD5;
